@@ -1,0 +1,171 @@
+namespace ManagedUI.Interop
+{
+	using System;
+	using System.ComponentModel;
+	using CNCSoftware.MVVM;
+	using ManagedUI.Interop;
+	using PriveRia.ViewModels;
+	using std;
+	
+	
+	[global::System.ComponentModel.TypeConverterAttribute(typeof(global::System.ComponentModel.ExpandableObjectConverter))]
+	public partial class LinkingMethodViewModelBase : IViewModelBase, global::System.IDisposable
+	{
+		public static global::System.String IsInvalidPropertyName;
+		public static global::System.String ErrorSeverity;
+		public static global::System.String WarningSeverity;
+		public static global::System.String InformationSeverity;
+		
+		private global::System.ComponentModel.PropertyChangedEventHandler m_PropertyChanged;
+		private global::System.EventHandler<global::System.ComponentModel.DataErrorsChangedEventArgs> m_ErrorsChanged;
+		/// <summary>
+		/// Owns the native linking method model and is disposed after the model observer.
+		/// </summary>
+		protected readonly global::LinkingMethodHandle m_spNativeModel;
+		protected unsafe global::IObservableModelProxy* m_pModelProxy;
+		protected global::System.Boolean m_InPropertyDestroyer;
+		private readonly global::LinkingModelObserver m_spModelObserver;
+		private global::System.Boolean m_IsDisposed;
+		private global::System.Action m_PropertyDestroyer;
+		
+		public virtual event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged
+		{
+			// Synchronized accessors lock on this instance, so concurrent adds and removes do not
+			// drop handlers.
+			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			add
+			{
+				this.m_PropertyChanged += value;
+				global::System.GC.KeepAlive(this);
+			}
+			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.m_PropertyChanged -= value;
+				global::System.GC.KeepAlive(this);
+			}
+		}
+		
+		protected virtual void raise_PropertyChanged(global::System.Object value0, global::System.ComponentModel.PropertyChangedEventArgs value1)
+		{
+			// A local copy guards against an unsubscribe racing with the null check.
+			global::System.ComponentModel.PropertyChangedEventHandler handler = this.m_PropertyChanged;
+			
+			if (handler != null)
+			{
+				handler.Invoke(value0, value1);
+			}
+		}
+		
+		public virtual void RaisePropertyChanged(global::System.String propertyName)
+		{
+			this.raise_PropertyChanged(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
+		}
+		
+		public virtual global::System.Boolean HasErrors
+		{
+			[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+			get;
+		}
+		
+		public virtual event global::System.EventHandler<global::System.ComponentModel.DataErrorsChangedEventArgs> ErrorsChanged
+		{
+			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			add
+			{
+				this.m_ErrorsChanged += value;
+				global::System.GC.KeepAlive(this);
+			}
+			[global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			remove
+			{
+				this.m_ErrorsChanged -= value;
+				global::System.GC.KeepAlive(this);
+			}
+		}
+		
+		protected virtual void raise_ErrorsChanged(global::System.Object value0, global::System.ComponentModel.DataErrorsChangedEventArgs value1)
+		{
+			global::System.EventHandler<global::System.ComponentModel.DataErrorsChangedEventArgs> handler = this.m_ErrorsChanged;
+			
+			if (handler != null)
+			{
+				handler.Invoke(value0, value1);
+			}
+		}
+		
+		public void RaiseErrorsChanged(global::System.String propertyName)
+		{
+			this.raise_ErrorsChanged(this, new global::System.ComponentModel.DataErrorsChangedEventArgs(propertyName));
+		}
+		
+		public global::System.Boolean IsInvalid
+		{
+			[return: global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)]
+			get;
+		}
+		
+		/// <summary>
+		/// Raw native pointer, valid only while this object and its handle are alive. It is hidden
+		/// from property grids.
+		/// </summary>
+		[Browsable(false)]
+		public unsafe global::IProcessHoleManager.IEditableLinkingMethod* RawNativeModel
+		{
+			get
+			{
+				global::IProcessHoleManager.IEditableLinkingMethod* nativeModel = this.m_spNativeModel.GetLinkingMethod();
+				global::System.GC.KeepAlive(this);
+				return nativeModel;
+			}
+		}
+		
+		protected void RegisterPropertyDestroyer(global::System.Action destroyer)
+		{
+			// The duplicate check keeps each destroyer in the invocation list at most once.
+			if (this.m_PropertyDestroyer == null || global::System.Array.LastIndexOf(this.m_PropertyDestroyer.GetInvocationList(), destroyer) == -1)
+			{
+				this.m_PropertyDestroyer += destroyer;
+			}
+			
+			global::System.GC.KeepAlive(this);
+		}
+		
+		/// <summary>
+		/// Removes the associated unmanaged pointers and observers from memory
+		/// </summary>
+		/// <param name="disposing">whether or not the object is disposing</param>
+		[global::System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptionsAttribute]
+		protected virtual void Dispose([global::System.Runtime.InteropServices.MarshalAsAttribute(global::System.Runtime.InteropServices.UnmanagedType.U1)] global::System.Boolean disposing)
+		{
+			// Same release order as the sort method base: model, then observer handle, then native
+			// model handle, each protected by finally.
+			if (disposing)
+			{
+				try
+				{
+					this.ReleaseModel();
+				}
+				finally
+				{
+					try
+					{
+						((global::System.IDisposable)this.m_spModelObserver).Dispose();
+					}
+					finally
+					{
+						((global::System.IDisposable)this.m_spNativeModel).Dispose();
+					}
+				}
+			}
+		}
+		
+		public void Dispose()
+		{
+			this.Dispose(true);
+			// Suppressing finalization prevents a second release from the finalizer thread.
+			global::System.GC.SuppressFinalize(this);
+			global::System.GC.KeepAlive(this);
+		}
+	}
+}

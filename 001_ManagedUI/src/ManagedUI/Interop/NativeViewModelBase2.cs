@@ -1,0 +1,162 @@
+namespace ManagedUI.Interop;
+
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+[TypeConverter(typeof(ExpandableObjectConverter))]
+public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
+{
+  public static string IsInvalidPropertyName;
+  
+  public static string ErrorSeverity;
+  
+  public static string WarningSeverity;
+  
+  public static string InformationSeverity;
+  
+  private PropertyChangedEventHandler m_PropertyChangedHandler;
+  
+  private EventHandler<DataErrorsChangedEventArgs> m_ErrorsChangedHandler;
+  
+  protected readonly NativeNodeHandle m_spNativeModel;
+  
+  protected unsafe IObservableModelProxy* m_pModelProxy;
+  
+  protected bool m_InPropertyDestroyer;
+  
+  private readonly NativeNotifierHandle m_spModelObserver;
+  
+  private bool m_IsDisposed;
+  
+  private Action m_PropertyDestroyer;
+
+  public virtual event PropertyChangedEventHandler PropertyChanged
+  {
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    add
+    {
+      // Combine on the synchronized accessor keeps concurrent subscribers from losing each other's
+      // handlers.
+      m_PropertyChangedHandler = (PropertyChangedEventHandler) Delegate.Combine((Delegate) m_PropertyChangedHandler, (Delegate) value);
+      GC.KeepAlive(this);
+    }
+    
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    remove
+    {
+      m_PropertyChangedHandler = (PropertyChangedEventHandler) Delegate.Remove((Delegate) m_PropertyChangedHandler, (Delegate) value);
+      GC.KeepAlive(this);
+    }
+  }
+  
+  [SpecialName]
+  protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+  {
+    // Copying the field first means a handler removed on another thread after the null check is
+    // not invoked on a null delegate.
+    PropertyChangedEventHandler eventHandler = m_PropertyChangedHandler;
+    
+    if (eventHandler == null)
+      return;
+    
+    eventHandler(value0, value1);
+  }
+  
+  public virtual void RaisePropertyChanged(string propertyName) => 
+    raise_PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+
+  public virtual bool HasErrors
+  {
+    [return: MarshalAs(UnmanagedType.U1)] get;
+  }
+
+  public virtual event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged
+  {
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    add
+    {
+      m_ErrorsChangedHandler = (EventHandler<DataErrorsChangedEventArgs>) Delegate.Combine((Delegate) m_ErrorsChangedHandler, (Delegate) value);
+      GC.KeepAlive(this);
+    }
+    
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    remove
+    {
+      m_ErrorsChangedHandler = (EventHandler<DataErrorsChangedEventArgs>) Delegate.Remove((Delegate) m_ErrorsChangedHandler, (Delegate) value);
+      GC.KeepAlive(this);
+    }
+  }
+  
+  [SpecialName]
+  protected virtual void raise_ErrorsChanged(object value0, DataErrorsChangedEventArgs value1)
+  {
+    EventHandler<DataErrorsChangedEventArgs> eventHandler = m_ErrorsChangedHandler;
+    
+    if (eventHandler == null)
+      return;
+    
+    eventHandler(value0, value1);
+  }
+  
+  public void RaiseErrorsChanged(string propertyName) => 
+    raise_ErrorsChanged((object) this, new DataErrorsChangedEventArgs(propertyName));
+
+  public bool IsInvalid
+  {
+    [return: MarshalAs(UnmanagedType.U1)] get;
+  }
+
+  [Browsable(false)]
+  public unsafe NativeModel* RawNativeModel
+  {
+    // The pointer belongs to the handle; it is valid only while this view model is undisposed and
+    // must not be freed by the caller.
+    get
+    {
+      NativeModel* ptr = this.m_spNativeModel.GetTarget();
+      GC.KeepAlive(this);
+      return ptr;
+    }
+  }
+  
+  /// <summary>
+  /// Only the disposing path releases anything; a false argument returns at once, so nothing here
+  /// runs from a finalizer.
+  /// </summary>
+  [HandleProcessCorruptedStateExceptions]
+  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  {
+    if (!A_0)
+      return;
+    try
+    {
+      // The observer is released before the native model, and each release sits in a finally so a
+      // throw in an earlier step still frees the later handles.
+      this.DisposeManaged();
+    }
+    finally
+    {
+      try
+      {
+        this.m_spModelObserver.Dispose();
+      }
+      finally
+      {
+        this.m_spNativeModel.Dispose();
+      }
+    }
+  }
+  
+  public void Dispose()
+  {
+    // Finalization is suppressed only after Dispose(true) returns; KeepAlive keeps this object
+    // reachable until that call has finished.
+    this.Dispose(true);
+    GC.SuppressFinalize((object) this);
+    GC.KeepAlive((object) this);
+  }
+}

@@ -1,0 +1,27 @@
+using System;
+
+public sealed partial class NativeManagerObserverHandle : IDisposable
+{
+    /// <summary>
+    /// Native manager-observer block.
+    /// </summary>
+    private unsafe std.LayoutBlock32* pPtr;
+    public unsafe void reset() { Module1.gws(pPtr); GC.KeepAlive(this); }
+    [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    {
+        if (A_0)
+        {
+            jwt();
+        }
+
+        else
+        {
+            jws();
+        }
+    }
+    /// <summary>
+    /// Suppressing finalization stops the observer from being released twice.
+    /// </summary>
+    public void Dispose() { Dispose(true); GC.SuppressFinalize(this); GC.KeepAlive(this); }
+}

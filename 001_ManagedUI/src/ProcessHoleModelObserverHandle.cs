@@ -1,0 +1,36 @@
+using std;
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+public sealed partial class ProcessHoleModelObserverHandle : IDisposable
+{
+  private unsafe LayoutBlock33* pPtr;
+
+  public unsafe void reset()
+  {
+    NativeModule.ResetModelObserverHolder(this.pPtr);
+    GC.KeepAlive((object) this);
+  }
+  
+  [HandleProcessCorruptedStateExceptions]
+  protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  {
+    // A true argument runs managed cleanup; false releases only the native holder.
+    if (A_0)
+    {
+      this.DisposeManaged();
+    }
+    else
+    {
+      this.ReleaseNative();
+    }
+  }
+
+  public void Dispose()
+  {
+    this.Dispose(true);
+    GC.SuppressFinalize((object) this);
+    GC.KeepAlive((object) this);
+  }
+}

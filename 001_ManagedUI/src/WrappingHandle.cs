@@ -1,0 +1,74 @@
+using std;
+using System;
+using System.Runtime.ExceptionServices;
+using System.Runtime.InteropServices;
+
+public sealed partial class WrappingHandle : IDisposable
+{
+  private unsafe LayoutBlock44* pPtr;
+
+  public unsafe NativeWrapping* GetWrappedPointer()
+  {
+    // Reads the first pointer-sized field of the holder block; pPtr must be non-null, which the
+    // constructor does not guarantee.
+    NativeWrapping* wrapping = *(NativeWrapping**) this.pPtr;
+    GC.KeepAlive((object) this);
+    return wrapping;
+  }
+
+  public unsafe void reset()
+  {
+    NativeModule.ResetWrappingHolder(this.pPtr);
+    GC.KeepAlive((object) this);
+  }
+  
+  [HandleProcessCorruptedStateExceptions]
+  protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  {
+    // A true argument runs managed cleanup; false releases only the native holder.
+    if (A_0)
+    {
+      this.DisposeManaged();
+    }
+    else
+    {
+      this.ReleaseNative();
+    }
+  }
+
+  public void Dispose()
+  {
+    this.Dispose(true);
+    GC.SuppressFinalize((object) this);
+    GC.KeepAlive((object) this);
+  }
+  
+  public unsafe WrappingHandle(NativeWrapping* t)
+  {
+    // Sixteen bytes are allocated for the holder; if construction throws, the finally frees them
+    // so the block does not leak.
+    LayoutBlock44* ptr1 = (LayoutBlock44*) NativeModule.@new(16UL);
+    bool flag = false;
+    LayoutBlock44* ptr2;
+    try
+    {
+      if (ptr1 != null)
+      {
+        ptr2 = NativeModule.ConstructWrappingHolder((void*) ptr1, t);
+        flag = true;
+      }
+      else
+      {
+        // A failed allocation leaves pPtr null rather than throwing.
+        ptr2 = null;
+        flag = true;
+      }
+    }
+    finally
+    {
+      if (!flag)
+        NativeModule.delete((void*) ptr1, 16UL);
+    }
+    this.pPtr = ptr2;
+  }
+}

@@ -1,0 +1,26 @@
+#nullable enable
+
+using System;
+
+public sealed partial class CheckToolpathCollisionFeatureHandle : IDisposable {
+	private unsafe std.NativeCollisionFeature* pPtr;
+
+	/// <summary>
+	/// A finalizer call releases only the native pointer; managed cleanup runs only from an
+	/// explicit Dispose.
+	/// </summary>
+	protected void Dispose(bool disposing) {
+		if (disposing)
+			this.ReleaseManaged();
+		else
+			ReleaseNative();
+	}
+
+	public void Dispose() {
+		Dispose(true);
+		// SuppressFinalize must follow the managed release so the native pointer is not released a
+		// second time by the finalizer.
+		GC.SuppressFinalize(this);
+		GC.KeepAlive(this);
+	}
+}

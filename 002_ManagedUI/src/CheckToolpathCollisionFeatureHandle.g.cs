@@ -1,0 +1,13 @@
+#nullable enable
+
+using System.Runtime.CompilerServices;
+
+public sealed unsafe partial class CheckToolpathCollisionFeatureHandle {
+	public ICheckToolpathCollisionFeatureReference* GetFeature() => (ICheckToolpathCollisionFeatureReference*)*(long*)pPtr;
+
+	[SpecialName]
+	public ICheckToolpathCollisionFeatureReference* op_MemberSelection() => (ICheckToolpathCollisionFeatureReference*)*(long*)pPtr;
+
+	public void reset() => Module1.ResetCollisionFeature(pPtr);
+
+}

@@ -1,0 +1,26 @@
+namespace PriveRia.Interop;
+using System;
+using ManagedUI.Interop;
+
+public partial class ChangeAtPointModalContentViewModel : TypedModalContentBase {
+	private ChangeAtPointModalViewModel? m_TypedContent;
+
+	private void DisposeTypedContent() {
+		ChangeAtPointModalViewModel? v = m_TypedContent;
+		if (v is not null)
+			((IDisposable)v).Dispose();
+		GC.KeepAlive(this);
+	}
+
+	protected override void Dispose(bool disposing) {
+		if (disposing) {
+			try {
+				DisposeTypedContent();
+			} finally {
+				base.Dispose(true);
+			}
+		} else {
+			base.Dispose(false);
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System.Windows;
+using System.Windows.Controls;
+using CNCSoftware.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace PriveRia.UI.ProcessHole
+{
+    public partial class AvoidanceGeometryView : UserControl
+    {
+        public AvoidanceGeometryView()
+        {
+            // Loads the XAML, which holds only an empty Grid, so this view has no named controls
+            // yet.
+            InitializeComponent();
+        }
+    }
+}
