@@ -5,8 +5,8 @@ public sealed partial class CollectionObserverHandle : IDisposable
     private unsafe std.CollectionObserverData* pPtr;
 
     /// <summary>
-    /// Every call allocates a new 16-byte block and replaces pPtr with it, as
-    /// WrappingHandle.op_Assign does.
+    /// Every call allocates a new 16-byte block and replaces pPtr with it, releasing the old block,
+    /// as WrappingHandle.op_Assign does.
     /// </summary>
     public unsafe CollectionObserverHandle op_Assign(ManagedUI.Interop.NativeCollectionObserver* ptr)
     {
@@ -29,6 +29,7 @@ public sealed partial class CollectionObserverHandle : IDisposable
                 NativeModule.Free(data, 16ul);
             }
         }
+        NativeModule.Destroy(pPtr);
         pPtr = result;
         return this;
     }

@@ -20,11 +20,14 @@ public sealed partial class WrappingHandle : IDisposable
     }
 
     /// <summary>
-    /// Every assignment allocates a new block and puts it in pPtr, even when the argument is null.
+    /// Every assignment allocates a new block and puts it in pPtr, even when the argument is null;
+    /// the old block is released.
     /// </summary>
     public unsafe WrappingHandle op_Assign(std.NativeWrapped* ptr)
     {
-        pPtr = CreateData(ptr);
+        std.WrappingData* data = CreateData(ptr);
+        NativeModule.Destroy(pPtr);
+        pPtr = data;
         return this;
     }
 

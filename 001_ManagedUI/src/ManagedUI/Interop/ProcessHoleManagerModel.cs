@@ -49,7 +49,7 @@ namespace ManagedUI.Interop
         public void RaiseErrorsChanged(string propertyName) { raise_ErrorsChanged(this, new System.ComponentModel.DataErrorsChangedEventArgs(propertyName)); }
         [ComponentModel::Browsable(false)]
         public unsafe IProcessHoleManager* RawNativeModel {
-            get { IProcessHoleManager* ret = m_spNativeModel.GetManager(); GC.KeepAlive(this); return ret; }
+            get { IProcessHoleManager* ret = m_spNativeModel.GetManagerPointer(); GC.KeepAlive(this); return ret; }
         }
         /// <summary>
         /// Ignores a destroyer that is already registered, so it runs once.
@@ -61,6 +61,28 @@ namespace ManagedUI.Interop
         private readonly NativeManagerObserverHandle m_spModelObserver;
         private bool m_IsDisposed;
         private Action m_PropertyDestroyer;
+
+        protected unsafe ProcessHoleManagerModel(IProcessHoleManager* model)
+        {
+            m_spNativeModel = new NativeManagerHandle(model);
+            m_pModelProxy = (IObservableModelProxy*)model;
+            m_spModelObserver = new NativeManagerObserverHandle((NativeManagerObserverTarget*)NativeModule.ObserveModel(m_pModelProxy, RaisePropertyChanged));
+        }
+        public virtual bool HasErrors => false;
+        public virtual System.Collections.IEnumerable GetErrors(string propertyName) => Array.Empty<object>();
+        /// <summary>
+        /// Runs the registered destroyers while the model is still held, then lets go of the
+        /// observer and the model.
+        /// </summary>
+        private unsafe void jww()
+        {
+            m_PropertyDestroyer?.Invoke();
+            m_PropertyDestroyer = null;
+            m_spModelObserver.reset(null);
+            m_spNativeModel.reset();
+            m_pModelProxy = null;
+            m_IsDisposed = true;
+        }
 
         /// <summary>
         /// Each initializer replaces the field with a new wrapper over the native collection

@@ -1,5 +1,6 @@
 using System;
 
+using CommunityToolkit.Mvvm.Input;
 using ManagedUI.Interop;
 
 using System.Windows.Input;
@@ -16,6 +17,55 @@ namespace PriveRia.ViewModels
         private ICommand m_ApplyCommand;
         private ICommand m_CancelCommand;
         private ICommand m_HelpCommand;
+        private ToolpathHoleFeatureCollection m_ToolpathFeatures;
+        private ProcessHoleProcessCollection m_Processes;
+        /// <summary>
+        /// Opens the dialog on the host's manager: its features and processes, and the commands of
+        /// its buttons. Each property registers its destroyer, so teardown clears them.
+        /// </summary>
+        public unsafe ProcessHoleManagerViewModel2(IProcessHoleManager* model) : base(model)
+        {
+            InitializeToolpathFeatures(ref m_ToolpathFeatures, model->Features);
+            InitializeProcesses(ref m_Processes, model->Processes);
+            m_OKCommand = new RelayCommand(() => Host.Ok(RawNativeModel));
+            m_ApplyCommand = new RelayCommand(() => Host.Apply(RawNativeModel));
+            m_CancelCommand = new RelayCommand(() => Host.Cancel(RawNativeModel));
+            m_HelpCommand = new RelayCommand(() => Host.Help(RawNativeModel));
+            RegisterPropertyDestroyer(DestroyToolpathFeaturesProperty);
+            RegisterPropertyDestroyer(DestroyProcessesProperty);
+            RegisterPropertyDestroyer(DestroyOKCommandProperty);
+            RegisterPropertyDestroyer(DestroyApplyCommandProperty);
+            RegisterPropertyDestroyer(DestroyCancelCommandProperty);
+            RegisterPropertyDestroyer(DestroyHelpCommandProperty);
+        }
+        public ToolpathHoleFeatureCollection ToolpathFeatures {
+            get {
+                return m_ToolpathFeatures;
+            }
+        }
+        private void DestroyToolpathFeaturesProperty()
+        {
+            m_InPropertyDestroyer = true;
+            ToolpathHoleFeatureCollection temp = m_ToolpathFeatures;
+            m_ToolpathFeatures = null;
+            RaisePropertyChanged("ToolpathFeatures");
+            temp?.Dispose();
+            GC.KeepAlive(this);
+        }
+        public ProcessHoleProcessCollection Processes {
+            get {
+                return m_Processes;
+            }
+        }
+        private void DestroyProcessesProperty()
+        {
+            m_InPropertyDestroyer = true;
+            ProcessHoleProcessCollection temp = m_Processes;
+            m_Processes = null;
+            RaisePropertyChanged("Processes");
+            temp?.Dispose();
+            GC.KeepAlive(this);
+        }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
         {

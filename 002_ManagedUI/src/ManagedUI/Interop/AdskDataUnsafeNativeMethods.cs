@@ -55,7 +55,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 
 	/// <summary>
 	/// Builds a new slot around ptr, which may be null to clear the pointer, and returns this so
-	/// calls can be chained. The previous slot held in pPtr is overwritten, not released here.
+	/// calls can be chained. The previous slot held in pPtr is released.
 	/// </summary>
 	public unsafe NativeOwnedPointer op_Assign(NativeBlock* ptr)
 	{
@@ -81,6 +81,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 				Module1.delete(slot, 16uL);
 			}
 		}
+		NativeModule.Destroy(pPtr);
 		pPtr = result;
 		GC.KeepAlive(this);
 		return this;
@@ -137,6 +138,7 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 				Module1.delete(handle, 16uL);
 			}
 		}
+		NativeModule.Destroy(pPtr);
 		pPtr = result;
 		GC.KeepAlive(this);
 		return this;
@@ -195,6 +197,18 @@ namespace ManagedUI.Interop
 		public ToolpathCollisionFeatureCollection(ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel> list)
 			: base(list)
 		{
+		}
+
+		/// <summary>
+		/// Wraps the host's list of collision-check features: one view model for each, and an
+		/// observer that keeps them in step with the list.
+		/// </summary>
+		public unsafe ToolpathCollisionFeatureCollection(NativeBlock* collection)
+			: this(new ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel>())
+		{
+			m_spWrapping = new NativeOwnedPointer(collection);
+			m_ProxyWrapping = proxy => new CheckToolpathCollisionFeatureReferenceViewModel((ICheckToolpathCollisionFeatureReference*)proxy);
+			m_spCollectionObserver = new NativeCollectionObserverPointer().op_Assign((NativeCollectionModel*)NativeListItems.Follow(Items, collection, proxy => m_ProxyWrapping((IObservableModelProxy*)proxy)));
 		}
 
 		/// <summary>

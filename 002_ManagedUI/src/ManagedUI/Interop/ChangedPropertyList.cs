@@ -12,12 +12,24 @@ namespace ManagedUI.Interop
         private readonly CollectionObserverHandle m_spCollectionObserver;
 
         /// <summary>
+        /// Wraps the host feature's list of changed properties: one item for each, and an observer
+        /// that keeps the items in step with the list.
+        /// </summary>
+        public unsafe ChangedPropertyList(NativeModelBase* collection)
+            : base(new ObservableCollection<ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel>())
+        {
+            m_spWrapping = new WrappingHandle((std.NativeWrapped*)collection);
+            m_ProxyWrapping = proxy => new ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel((NativeModel*)proxy);
+            m_spCollectionObserver = new CollectionObserverHandle().op_Assign((NativeCollectionObserver*)NativeListItems.Follow(Items, collection, proxy => m_ProxyWrapping((IObservableModelProxy*)proxy)));
+        }
+
+        /// <summary>
         /// The wrapping and the observer are detached before the items are disposed, so no
         /// collection callback arrives while items are being torn down.
         /// </summary>
         private unsafe void ReleaseNative()
         {
-            // op_Assign allocates a new block around null rather than freeing the old one.
+            // op_Assign releases the old block and allocates a new one around null.
             m_spWrapping.op_Assign(null);
             m_ProxyWrapping = null;
             // The native observer is detached before its handle is reassigned, because reassigning

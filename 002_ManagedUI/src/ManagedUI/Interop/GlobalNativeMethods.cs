@@ -53,7 +53,7 @@ public sealed partial class NativeHoleFeatureHandle : IDisposable
 
 public sealed partial class NativeModelObserverPointer : IDisposable
 {
-	private unsafe NativeModelObserverHandle* pPtr;
+	private unsafe NativeObserverData* pPtr;
 
 	[HandleProcessCorruptedStateExceptions]
 	protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -98,6 +98,17 @@ namespace ManagedUI.Interop
 		private Action<ICommand> m_CommandDestroyer;
 
 		private readonly List<Delegate> m_PropertyDestroyers;
+
+		protected unsafe NativeModelViewModel(IToolpathHoleFeatureReference* model)
+		{
+			m_PropertyDestroyers = new List<Delegate>();
+			m_spNativeModel = new NativeHoleFeatureHandle(model);
+			m_spModelObserverImpl = new NativeModelObserverPointer((NativeObserverTarget*)NativeModule.ObserveModel((IObservableModelProxy*)model, RaisePropertyChanged));
+		}
+
+		public virtual bool HasErrors => false;
+
+		public virtual System.Collections.IEnumerable GetErrors(string propertyName) => Array.Empty<object>();
 
 		/// <summary>
 		/// Passing null to every registered destroyer routes each property through its own setter,

@@ -47,7 +47,8 @@ if (!constructed)
 global::NativeMethods.delete( memory, 16UL );
 }
 }
-// The previous storage pointer is overwritten without being released here.
+// The previous storage is released.
+global::NativeModule.Destroy( pPtr );
 pPtr = storage;
 
 GC.KeepAlive( this );
@@ -139,6 +140,7 @@ if (!constructed)
 global::NativeMethods.delete( memory, 16UL );
 }
 }
+global::NativeModule.Destroy( pPtr );
 pPtr = storage;
 
 GC.KeepAlive( this );
@@ -198,6 +200,18 @@ private readonly global::NativeCollectionHandle m_spWrapping;
 private readonly global::NativeCollectionObserverHandle m_spCollectionObserver;
 
 #endregion Private Fields
+
+/// <summary>
+/// Wraps the host process's operation list: one row for each operation, and an observer that keeps
+/// the rows in step with the list.
+/// </summary>
+public unsafe OperationCollection( global::NativeOperationCollection* collection )
+: base( new ObservableCollection<PriveRia.Interop.ProcessHoleOperationReferenceViewModel>() )
+{
+m_spWrapping = new global::NativeCollectionHandle( ( std.NativeCollectionTarget* )collection );
+m_ProxyWrapping = proxy => new PriveRia.Interop.ProcessHoleOperationReferenceViewModel( ( global::IProcessHoleOperationReference* )proxy );
+m_spCollectionObserver = new global::NativeCollectionObserverHandle().op_Assign( ( NativeObserverTarget2* )NativeListItems.Follow( Items, collection, proxy => m_ProxyWrapping( ( global::IObservableModelProxy* )proxy ) ) );
+}
 
 #region Protected Methods
 

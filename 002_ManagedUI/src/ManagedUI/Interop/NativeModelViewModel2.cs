@@ -17,6 +17,15 @@ namespace ManagedUI.Interop
         private Action<ICommand> m_CommandDestroyer;
         private readonly List<Delegate> m_PropertyDestroyers;
 
+        protected unsafe NativeModelViewModel2(NativeModel* model)
+        {
+            m_PropertyDestroyers = new List<Delegate>();
+            m_spNativeModel = new NativeModelHandle(model);
+            m_spModelObserverImpl = new NativeModelObserverHandle((NativeObserverCallback*)NativeModule.ObserveModel((IObservableModelProxy*)model, RaisePropertyChanged));
+        }
+
+        public virtual System.Collections.IEnumerable GetErrors(string propertyName) => Array.Empty<object>();
+
         /// <summary>
         /// Order matters here: command and property setters are called with null while the native
         /// model is still alive, so each old value can dispose itself against it, and only then is

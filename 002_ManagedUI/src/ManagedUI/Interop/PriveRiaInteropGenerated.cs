@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using ManagedUI.Interop;
 using PriveRia.Interop;
 
@@ -129,6 +130,17 @@ private Action<ICommand> m_CommandDestroyer;
 private readonly List<Delegate> m_PropertyDestroyers;
 
 #endregion Private Fields
+
+protected unsafe ProcessHoleProcess( global::IProcessHoleProcess* model )
+{
+m_PropertyDestroyers = new List<Delegate>();
+m_spNativeModel = new global::NativeProcessHandle( model );
+m_spModelObserverImpl = new global::NativeModelObserverHandle2( ( NativeModelObserverTarget* )global::NativeModule.ObserveModel( ( global::IObservableModelProxy* )model, RaisePropertyChanged ) );
+}
+
+public virtual bool HasErrors => false;
+
+public virtual System.Collections.IEnumerable GetErrors( string propertyName ) => Array.Empty<object>();
 
 #region Public Events
 
@@ -363,6 +375,25 @@ namespace PriveRia.Interop
         #endregion Namespace PriveRia
 
         #endregion Private Fields
+
+        /// <summary>
+        /// The editor of one host process: its operations, and the commands the host runs on its
+        /// operation list and the selected operation.
+        /// </summary>
+        public unsafe ProcessHoleProcessViewModel( global::IProcessHoleProcess* model )
+            : base( model )
+        {
+            SetCollection( operations => Operations = operations, model->Operations );
+            OperationsListGotFocusCommand = new RelayCommand( () => Host.NotifyFocus( &RawNativeModel->Operations->List.Proxy, true ) );
+            OperationsListLostFocusCommand = new RelayCommand( () => Host.NotifyFocus( &RawNativeModel->Operations->List.Proxy, false ) );
+            EditSelectedOperationCommand = new RelayCommand( () => Host.EditSelectedOperation( RawNativeModel ) );
+            MoveSelectedOperationsUpCommand = new RelayCommand( () => Host.MoveSelectedOperationsUp( RawNativeModel ) );
+            MoveSelectedOperationsDownCommand = new RelayCommand( () => Host.MoveSelectedOperationsDown( RawNativeModel ) );
+            MoveSelectedOperationsToTopCommand = new RelayCommand( () => Host.MoveSelectedOperationsToTop( RawNativeModel ) );
+            MoveSelectedOperationsToBottomCommand = new RelayCommand( () => Host.MoveSelectedOperationsToBottom( RawNativeModel ) );
+            AddOperationCommand = new RelayCommand( () => Host.AddOperation( RawNativeModel ) );
+            DeleteSelectedOperationsCommand = new RelayCommand( () => Host.DeleteSelectedOperations( RawNativeModel ) );
+        }
 
         #region Public Properties
 

@@ -17,6 +17,17 @@ namespace ManagedUI.Interop
         private Action<ICommand> m_CommandDestroyer;
         private readonly List<Delegate> m_PropertyDestroyers;
 
+        protected unsafe ProcessHoleOperationViewModel(IProcessHoleOperationReference* model)
+        {
+            m_PropertyDestroyers = new List<Delegate>();
+            m_spNativeModel = new NativeOperationHandle(model);
+            m_spModelObserverImpl = new ModelObserverHandle((NativeModelObserver*)NativeModule.ObserveModel((IObservableModelProxy*)model, RaisePropertyChanged));
+        }
+
+        public virtual bool HasErrors => false;
+
+        public virtual System.Collections.IEnumerable GetErrors(string propertyName) => Array.Empty<object>();
+
         /// <summary>
         /// Order matters here: commands and property setters are cleared with null while the
         /// operation is still alive, and only after that is the operation reset.

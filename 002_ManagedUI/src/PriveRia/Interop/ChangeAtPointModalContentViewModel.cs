@@ -3,8 +3,7 @@ namespace PriveRia.Interop;
 public partial class ChangeAtPointModalContentViewModel
 {
     /// <summary>
-    /// Only a getter is overridden, so setting TypedContent here goes to the base property and not
-    /// to m_TypedContent.
+    /// Getting and setting TypedContent both use m_TypedContent, which is disposed with the modal.
     /// </summary>
-    public override ChangeAtPointModalViewModel TypedContent => m_TypedContent;
+    public override ChangeAtPointModalViewModel TypedContent { get => m_TypedContent; set => m_TypedContent = value; }
 }

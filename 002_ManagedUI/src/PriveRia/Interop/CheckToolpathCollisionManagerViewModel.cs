@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 
 namespace PriveRia.Interop
 {
@@ -54,6 +55,37 @@ namespace PriveRia.Interop
 		private global::ManagedUI.Interop.EditableBoolViewModel m_ShowUnreachableHolder;
 
 		private global::ManagedUI.Interop.EditableDoubleViewModel m_PreviewOpacity;
+
+		/// <summary>
+		/// The panel over the host's collision-check model: its settings edited in place, its
+		/// features, and the commands the host runs on them.
+		/// </summary>
+		public unsafe CheckToolpathCollisionManagerViewModel(ICheckToolpathCollisionManager* model)
+			: base((IObservableModelProxy*)model)
+		{
+			FeaturesListGotFocusCommand = new RelayCommand(() => Host.NotifyFocus(&Model->Features->Proxy, true));
+			FeaturesListLostFocusCommand = new RelayCommand(() => Host.NotifyFocus(&Model->Features->Proxy, false));
+			DeleteCommand = new RelayCommand(() => Host.DeleteSelected(Model->Features));
+			OptimizeProjectionCommand = new RelayCommand(() => Host.OptimizeProjection(Model));
+			ResetProjectionCommand = new RelayCommand(() => Host.ResetProjection(Model));
+			SelectReachableColorCommand = new RelayCommand(() => Host.SelectColor(Model, &Model->ReachableColor));
+			SelectUnreachableShoulderColorCommand = new RelayCommand(() => Host.SelectColor(Model, &Model->UnreachableShoulderColor));
+			SelectUnreachableShankColorCommand = new RelayCommand(() => Host.SelectColor(Model, &Model->UnreachableShankColor));
+			SelectUnreachableHolderColorCommand = new RelayCommand(() => Host.SelectColor(Model, &Model->UnreachableHolderColor));
+			Features = new global::ManagedUI.Interop.ToolpathCollisionFeatureCollection((std.NativeBlock*)model->Features);
+			HolderClearance = new global::ManagedUI.Interop.EditableDoubleViewModel(&model->HolderClearance);
+			ToolProjection = new global::ManagedUI.Interop.EditableDoubleViewModel(&model->ToolProjection);
+			DisplayTool = new global::ManagedUI.Interop.EditableBoolViewModel(&model->DisplayTool);
+			DisplayHolder = new global::ManagedUI.Interop.EditableBoolViewModel(&model->DisplayHolder);
+			ToolOpacity = new global::ManagedUI.Interop.EditableDoubleViewModel(&model->ToolOpacity);
+			ShowReachable = new global::ManagedUI.Interop.EditableBoolViewModel(&model->ShowReachable);
+			ShowUnreachableShoulder = new global::ManagedUI.Interop.EditableBoolViewModel(&model->ShowUnreachableShoulder);
+			ShowUnreachableShank = new global::ManagedUI.Interop.EditableBoolViewModel(&model->ShowUnreachableShank);
+			ShowUnreachableHolder = new global::ManagedUI.Interop.EditableBoolViewModel(&model->ShowUnreachableHolder);
+			PreviewOpacity = new global::ManagedUI.Interop.EditableDoubleViewModel(&model->PreviewOpacity);
+		}
+
+		private unsafe ICheckToolpathCollisionManager* Model => (ICheckToolpathCollisionManager*)RawNativeModel;
 
 		[DisplayName("FeaturesListGotFocus")]
 		public ICommand FeaturesListGotFocusCommand

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
+using CommunityToolkit.Mvvm.Input;
 using ManagedUI.Interop;
 
 
@@ -34,6 +35,20 @@ namespace PriveRia.Interop
 
         private EditableDoubleViewModel m_ZDepth;
         #endregion Private Fields
+
+        /// <summary>
+        /// The row of one host operation: its edited flag, diameter and Z depth, and the cell focus
+        /// notices.
+        /// </summary>
+        public unsafe ProcessHoleOperationReferenceViewModel( IProcessHoleOperationReference* model )
+            : base( model )
+        {
+            DataGridCellGotFocusCommand = new RelayCommand( () => Host.NotifyFocus( ( IObservableModelProxy* )RawNativeModel, true ) );
+            DataGridCellLostFocusCommand = new RelayCommand( () => Host.NotifyFocus( ( IObservableModelProxy* )RawNativeModel, false ) );
+            IsEdited = new EditableBoolViewModel( &model->IsEdited );
+            Diameter = new EditableDoubleViewModel( &model->Diameter );
+            ZDepth = new EditableDoubleViewModel( &model->ZDepth );
+        }
 
         #region Public Properties
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Input;
+using CommunityToolkit.Mvvm.Input;
 using ManagedUI.Interop;
 
 namespace PriveRia.Interop
@@ -17,6 +18,26 @@ namespace PriveRia.Interop
         private DragDropProcessor m_DragDrop;
         private bool m_IsChangedProperties;
         private Dictionary<ChangeAtPointProperty, object> m_ChangedPropertiesMap;
+
+        /// <summary>
+        /// The row of one host feature: its diameter, the properties changed at its point with the
+        /// map of their values, and the cell focus notices.
+        /// </summary>
+        public unsafe ToolpathHoleFeatureReferenceViewModel(IToolpathHoleFeatureReference* model)
+            : base(model)
+        {
+            DataGridCellGotFocusCommand = new RelayCommand(() => Host.NotifyFocus((IObservableModelProxy*)RawNativeModel, true));
+            DataGridCellLostFocusCommand = new RelayCommand(() => Host.NotifyFocus((IObservableModelProxy*)RawNativeModel, false));
+            Diameter = new EditableDoubleViewModel(&model->Diameter);
+            ChangedPropertiesMap = new Dictionary<ChangeAtPointProperty, object>();
+            InvokeCollectionSetter(properties => ChangedProperties = properties, (NativeCollectionSource*)model->ChangedProperties);
+            foreach (ChangeAtPointPropertyValueViewModel item in ChangedProperties)
+            {
+                AddChangedPropertyToDictionary(item.Value);
+            }
+            IsChangedProperties = m_ChangedPropertiesMap.Count > 0;
+            ((INotifyCollectionChanged)ChangedProperties).CollectionChanged += OnChangedPropertiesCollectionChanged;
+        }
 
         [DisplayName("DataGridCellGotFocus")]
         public ICommand DataGridCellGotFocusCommand
@@ -251,6 +272,28 @@ namespace PriveRia.Interop
         }
 
         /// <summary>
+        /// Puts the key with the value the host feature holds for it: a number for the first six, the
+        /// text for the manual and canned text, an int for the coolant kinds and the matching enum for
+        /// the other states. A key already there takes the new value.
+        /// </summary>
+        private unsafe void AddChangedPropertyToDictionary(ChangeAtPointProperty changedProperty)
+        {
+            IToolpathHoleFeatureReference* feature = RawNativeModel;
+            int state = feature->States[(int)changedProperty];
+            m_ChangedPropertiesMap[changedProperty] = changedProperty switch
+            {
+                <= ChangeAtPointProperty.Dwell => feature->Numbers[(int)changedProperty],
+                ChangeAtPointProperty.Stop => (StopSetting)state,
+                ChangeAtPointProperty.ApplyTextAt => (ChangeAtPointModalViewModel.NCLocation)state,
+                ChangeAtPointProperty.InsertTextAs => (ChangeAtPointModalViewModel.TextType)state,
+                ChangeAtPointProperty.ManualText => Host.GetText(feature->ManualText),
+                ChangeAtPointProperty.CannedText => Host.GetText(feature->CannedText),
+                ChangeAtPointProperty.Flood or ChangeAtPointProperty.Mist or ChangeAtPointProperty.Tool => state,
+                _ => (PropertyState)state,
+            };
+        }
+
+        /// <summary>
         /// Only the local flag is set here, and the base disposal always runs in the finally block.
         /// </summary>
         protected override void Dispose(bool disposing)
@@ -277,6 +320,16 @@ namespace PriveRia.Interop
 
         public partial class ChangeAtPointPropertyValueViewModel : NativeModelViewModel2
         {
+            public unsafe ChangeAtPointPropertyValueViewModel(NativeModel* model)
+                : base(model)
+            {
+            }
+
+            /// <summary>
+            /// The property its host model names.
+            /// </summary>
+            public unsafe ChangeAtPointProperty Value => (ChangeAtPointProperty)RawNativeModel->Property;
+
             protected override void Dispose(bool disposing)
             {
                 base.Dispose(disposing);
