@@ -388,7 +388,7 @@ namespace PriveRia.Interop {
 		}
 
 		/// <summary>
-		/// This list is read-only and is never set in these files.
+		/// The NCLocation choices, filled by the constructor; the list is read-only.
 		/// </summary>
 		public IEnumerable<CannedTextReferenceViewModel.NCLocation>? NCLocations => m_NCLocations;
 
