@@ -1,7 +1,7 @@
 // The lifetime half of each handle: the constructor that takes its target (a host model, which it
 // shares, or an observer, which it owns) and the dispose pair, which frees the native block once.
-// Both halves of a pair do the same: the block holds no managed object, so the finalizer path may
-// free it too.
+// Both halves of a pair do the same: the block holds only native memory and a GCHandle, so the
+// finalizer path may free it too.
 
 public sealed unsafe partial class CheckToolpathCollisionFeatureHandle
 {
