@@ -35,12 +35,12 @@ public partial class ChangeAtPointModalViewModel
         AddCannedTextCommand = new RelayCommand(() =>
         {
             Host.AddCannedText(Model);
-            CannedText = new CannedTextReferenceViewModelCollection(Model->CannedText);
+            ReadCannedText();
         });
         RemoveCannedTextCommand = new RelayCommand(() =>
         {
             Host.RemoveCannedText(Model);
-            CannedText = new CannedTextReferenceViewModelCollection(Model->CannedText);
+            ReadCannedText();
         });
         ChangeJumpHeight = new EditableBoolViewModel(&model->ChangeJumpHeight);
         JumpHeight = new EditableDoubleViewModel(&model->JumpHeight);
@@ -56,7 +56,7 @@ public partial class ChangeAtPointModalViewModel
         Dwell = new EditableDoubleViewModel(&model->Dwell);
         ChangeStop = new EditableBoolViewModel(&model->ChangeStop);
         ManualText = new EditableStringViewModel(model->ManualText);
-        CannedText = new CannedTextReferenceViewModelCollection(model->CannedText);
+        ReadCannedText();
         CannedTextOptions = new CannedTextOptionReferenceViewModelCollection(model->CannedTextOptions);
         Coolant = new CoolantReferenceViewModelCollection(model->Coolant);
         m_NCLocations = Enum.GetValues<CannedTextReferenceViewModel.NCLocation>();
@@ -91,6 +91,11 @@ public partial class ChangeAtPointModalViewModel
     public unsafe bool IsUsingCoolantFromPost => Model->IsUsingCoolantFromPost;
 
     private unsafe IChangeAtPointModal* Model => (IChangeAtPointModal*)RawNativeModel;
+
+    /// <summary>
+    /// Shows the host's canned text list as it is now; the setter disposes the list shown before.
+    /// </summary>
+    private unsafe void ReadCannedText() => CannedText = new CannedTextReferenceViewModelCollection(Model->CannedText);
 
     /// <summary>
     /// Passess a enum string and sets the ApplyTextAt property
