@@ -65,6 +65,29 @@ namespace ManagedUI.Tests
         }
 
         [Fact]
+        public void ClosingThePanelReleasesTheHostsFeatureListOnce()
+        {
+            ICheckToolpathCollisionManager* model = PanelModel();
+            var panel = new CheckToolpathCollisionManagerViewModel(model);
+            ManagedUI.Interop.ToolpathCollisionFeatureCollection features = panel.Features;
+
+            panel.Dispose();
+            features.Dispose();
+
+            Assert.Equal(1, model->Features->Proxy.RefCount);
+            Assert.True(model->Features->Proxy.Observers == null);
+            Host.Release(&model->Proxy);
+        }
+
+        [Fact]
+        public void AFeatureListBuiltOverAManagedListDisposes()
+        {
+            var features = new ManagedUI.Interop.ToolpathCollisionFeatureCollection(new System.Collections.ObjectModel.ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel>());
+
+            features.Dispose();
+        }
+
+        [Fact]
         public void ASelectColorCommandRecordsTheHostsChoice()
         {
             ICheckToolpathCollisionManager* model = PanelModel();

@@ -90,8 +90,10 @@ namespace ManagedUI.Tests
             IProcessHoleOperationReference* operation = (IProcessHoleOperationReference*)process->Operations->List.Items[0];
             var editor = new ProcessHoleProcessViewModel(process);
             ProcessHoleOperationReferenceViewModel row = editor.Operations[0];
+            ManagedUI.Interop.OperationCollection operations = editor.Operations;
 
             editor.Dispose();
+            operations.Dispose();
 
             Assert.Null(editor.Operations);
             Assert.Null(row.Diameter);

@@ -99,6 +99,20 @@ namespace ManagedUI.Tests
         }
 
         [Fact]
+        public void DisposingTheChangedPropertyListAgainReleasesNothingMore()
+        {
+            IToolpathHoleFeatureReference* feature = FeatureWith(ChangeAtPointProperty.JumpHeight);
+            var row = new ToolpathHoleFeatureReferenceViewModel(feature);
+            ManagedUI.Interop.ChangedPropertyList list = row.ChangedProperties;
+            row.Dispose();
+
+            list.Dispose();
+
+            Assert.Equal(1, feature->ChangedProperties->Proxy.RefCount);
+            Host.Release(&feature->Proxy);
+        }
+
+        [Fact]
         public void CellFocusCommandsRunTheHostsFocusNotices()
         {
             IToolpathHoleFeatureReference* feature = FeatureWith();

@@ -76,6 +76,10 @@ namespace ManagedUI.Interop
         /// </summary>
         private unsafe void jww()
         {
+            if (m_IsDisposed)
+            {
+                return;
+            }
             m_PropertyDestroyer?.Invoke();
             m_PropertyDestroyer = null;
             m_spModelObserver.reset(null);

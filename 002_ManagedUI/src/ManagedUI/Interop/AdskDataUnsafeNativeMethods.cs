@@ -194,9 +194,11 @@ namespace ManagedUI.Interop
 
 		private readonly NativeCollectionObserverPointer m_spCollectionObserver;
 
-		public ToolpathCollisionFeatureCollection(ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel> list)
+		public unsafe ToolpathCollisionFeatureCollection(ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel> list)
 			: base(list)
 		{
+			m_spWrapping = new NativeOwnedPointer(null);
+			m_spCollectionObserver = new NativeCollectionObserverPointer().op_Assign(null);
 		}
 
 		/// <summary>
@@ -206,9 +208,9 @@ namespace ManagedUI.Interop
 		public unsafe ToolpathCollisionFeatureCollection(NativeBlock* collection)
 			: this(new ObservableCollection<CheckToolpathCollisionFeatureReferenceViewModel>())
 		{
-			m_spWrapping = new NativeOwnedPointer(collection);
+			m_spWrapping.op_Assign(collection);
 			m_ProxyWrapping = proxy => new CheckToolpathCollisionFeatureReferenceViewModel((ICheckToolpathCollisionFeatureReference*)proxy);
-			m_spCollectionObserver = new NativeCollectionObserverPointer().op_Assign((NativeCollectionModel*)NativeListItems.Follow(Items, collection, proxy => m_ProxyWrapping((IObservableModelProxy*)proxy)));
+			m_spCollectionObserver.op_Assign((NativeCollectionModel*)NativeListItems.Follow(Items, collection, proxy => m_ProxyWrapping((IObservableModelProxy*)proxy)));
 		}
 
 		/// <summary>
@@ -219,6 +221,11 @@ namespace ManagedUI.Interop
 		/// </summary>
 		private unsafe void ReleaseNativeResources()
 		{
+			// A second Dispose finds the handles already released and does nothing here.
+			if (m_IsDisposed)
+			{
+				return;
+			}
 			m_spWrapping.op_Assign(null);
 			m_ProxyWrapping = null;
 			Module1.eiz(m_spCollectionObserver.op_MemberSelection());

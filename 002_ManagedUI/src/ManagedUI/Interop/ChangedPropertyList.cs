@@ -29,6 +29,11 @@ namespace ManagedUI.Interop
         /// </summary>
         private unsafe void ReleaseNative()
         {
+            // A second Dispose finds the handles already released and does nothing here.
+            if (m_IsDisposed)
+            {
+                return;
+            }
             // op_Assign releases the old block and allocates a new one around null.
             m_spWrapping.op_Assign(null);
             m_ProxyWrapping = null;

@@ -113,11 +113,16 @@ namespace ManagedUI.Interop
 		/// <summary>
 		/// Passing null to every registered destroyer routes each property through its own setter,
 		/// and that setter disposes the current value. The command destroyers are one combined
-		/// delegate, so a single call clears them all.
+		/// delegate, so a single call clears them all. A second Dispose finds it all released and
+		/// does nothing here.
 		/// </summary>
-		private void ReleaseManagedResources()
+		private unsafe void ReleaseManagedResources()
 		{
 			object[] parameters;
+			if (m_IsDisposed)
+			{
+				return;
+			}
 			if (m_CommandDestroyer != null)
 			{
 				m_CommandDestroyer(null);
@@ -131,7 +136,9 @@ namespace ManagedUI.Interop
 				propertyDestroyer.DynamicInvoke(parameters);
 			}
 			// The native model is reset only after every property has been released, so setters
-			// that run during release can still read RawNativeModel.
+			// that run during release can still read RawNativeModel, and after the observer has
+			// let go of it, so no change reaches this view model from a released model.
+			m_spModelObserverImpl.reset(null);
 			m_spNativeModel.reset();
 			if (!m_IsDisposed)
 			{

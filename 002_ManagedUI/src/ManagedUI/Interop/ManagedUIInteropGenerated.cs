@@ -266,6 +266,12 @@ GC.KeepAlive( this );
 
 private unsafe void Dispose_Block_1()
 {
+// A second Dispose finds the handles already released and does nothing here.
+if ( m_IsDisposed )
+{
+return;
+}
+
 // Dropping the native collection and the wrapping delegate first stops new element view models
 // from being created during teardown.
 m_spWrapping.op_Assign( null );

@@ -31,8 +31,13 @@ namespace ManagedUI.Interop
         /// model is still alive, so each old value can dispose itself against it, and only then is
         /// the model reset.
         /// </summary>
-        private void DestroyNativeModel()
+        private unsafe void DestroyNativeModel()
         {
+            // A second Dispose finds it all released and does nothing here.
+            if (m_IsDisposed)
+            {
+                return;
+            }
             Action<ICommand> commandDestroyer = m_CommandDestroyer;
             if (commandDestroyer != null)
             {
@@ -47,8 +52,10 @@ namespace ManagedUI.Interop
                 // types, and each one receives null.
                 destroyer.DynamicInvoke(new object[] { null });
             }
-            // Resetting the handle releases the model it owns, but the handle object itself stays
-            // until Dispose below.
+            // The observer lets go first, so no change arrives from a released model. Resetting the
+            // handle releases the model it owns, but the handle object itself stays until Dispose
+            // below.
+            m_spModelObserverImpl.reset(null);
             m_spNativeModel.reset();
             if (!m_IsDisposed)
             {

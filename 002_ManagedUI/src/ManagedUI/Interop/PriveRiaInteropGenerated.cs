@@ -263,8 +263,14 @@ raise_ErrorsChanged( this, new DataErrorsChangedEventArgs( propertyName ) );
 
 #region Private Methods
 
-private void Dispose_Block_1()
+private unsafe void Dispose_Block_1()
 {
+// A second Dispose finds it all released and does nothing here.
+if ( m_IsDisposed )
+{
+return;
+}
+
 // Setting every command to null breaks cycles between native callers and this model before the
 // native objects are released.
 m_CommandDestroyer?.Invoke( null );
@@ -278,11 +284,11 @@ action.DynamicInvoke( new object[] { null } );
 }
 
 // The native process is reset only after managed references are dropped, so no setter touches it
-// after release.
+// after release, and after the observer has let go of it, so no callback comes from a released
+// process.
+m_spModelObserverImpl.reset( null );
 m_spNativeModel.reset();
 
-// The flag only records disposal and does not guard the steps above, so calling Dispose again
-// repeats them.
 if ( !m_IsDisposed )
 {
 m_IsDisposed = true;

@@ -30,10 +30,16 @@ namespace ManagedUI.Interop
 
         /// <summary>
         /// Order matters here: commands and property setters are cleared with null while the
-        /// operation is still alive, and only after that is the operation reset.
+        /// operation is still alive, and only after that, with the observer let go, is the
+        /// operation reset.
         /// </summary>
-        private void DestroyNativeModel()
+        private unsafe void DestroyNativeModel()
         {
+            // A second Dispose finds it all released and does nothing here.
+            if (m_IsDisposed)
+            {
+                return;
+            }
             Action<ICommand> commandDestroyer = m_CommandDestroyer;
             if (commandDestroyer != null)
             {
@@ -46,6 +52,7 @@ namespace ManagedUI.Interop
                 // means clear and dispose the old value.
                 destroyer.DynamicInvoke(new object[] { null });
             }
+            m_spModelObserverImpl.reset(null);
             m_spNativeModel.reset();
             if (!m_IsDisposed)
             {

@@ -81,6 +81,10 @@ namespace PriveRia.Interop
         /// </summary>
         private unsafe void DestroyProperties()
         {
+            if (m_IsDisposed)
+            {
+                return;
+            }
             m_CommandDestroyer?.Invoke(null);
             m_CommandDestroyer = null;
             foreach (Delegate destroyer in m_PropertyDestroyers)
