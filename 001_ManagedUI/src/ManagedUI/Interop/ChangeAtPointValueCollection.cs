@@ -23,14 +23,16 @@ public partial class ChangeAtPointValueCollection :
   
   private unsafe void DisposeManaged()
   {
+    // A second Dispose finds the handles already released and does nothing here.
+    if (this.m_IsDisposed)
+      return;
     // The wrapping and observer are reset before the items are disposed, so no further collection
     // changes arrive while items are torn down.
     this.m_spWrapping.reset();
     this.m_ProxyWrapping = (ProxyWrapping) null;
     NativeModule.DetachCollectionObserver(this.m_spCollectionObserver.op_MemberSelection());
     this.m_spCollectionObserver.reset();
-    // Null items are skipped; every non-null item is disposed even on a repeated call, while
-    // native release runs only the first time.
+    // Null items are skipped.
     foreach (ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel item in this.ObservableItems)
       item?.Dispose();
     if (this.m_IsDisposed)

@@ -186,6 +186,11 @@ namespace ManagedUI.Interop
 
 		private unsafe void ReleaseValueObservers()
 		{
+			// A second Dispose finds the observers already released and does nothing here.
+			if (this.m_IsDisposed)
+			{
+				return;
+			}
 			// Each observer's native value is passed on before that observer is reset, because
 			// op_MemberSelection reads through the pointer that reset releases.
 			Module1.gsp(this.m_spStandardValuesObserver.op_MemberSelection());

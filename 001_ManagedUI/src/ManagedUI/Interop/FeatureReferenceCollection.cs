@@ -26,6 +26,11 @@ namespace ManagedUI.Interop
         /// </summary>
         private void DestroyCollection()
         {
+            // A second Dispose finds the handles already released and does nothing here.
+            if (m_IsDisposed)
+            {
+                return;
+            }
             m_spWrapping.reset();
             m_ProxyWrapping = null;
             // op_MemberSelection reads the observer pointer. That read must happen before reset,

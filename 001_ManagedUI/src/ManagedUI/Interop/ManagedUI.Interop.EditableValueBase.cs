@@ -44,6 +44,12 @@ namespace ManagedUI.Interop
 		/// </summary>
 		private unsafe void ReleaseCollectionObservers()
 		{
+			// A second Dispose finds the observers already released and does nothing here.
+			if (this.m_IsDisposed)
+			{
+				return;
+			}
+			
 			// Each observer is unregistered from its native collection before its handle is reset,
 			// because reset would leave no collection pointer to unregister.
 			global::NativeMethods.UnregisterCollectionObserver(this.m_spStandardValuesObserver.op_MemberSelection());
@@ -51,8 +57,7 @@ namespace ManagedUI.Interop
 			global::NativeMethods.UnregisterCollectionObserver(this.m_spRecentValuesObserver.op_MemberSelection());
 			this.m_spRecentValuesObserver.reset();
 			
-			// The flag is set only on the first release, and it does not stop a second call from
-			// unregistering again.
+			// The flag is set only on the first release.
 			if (this.m_IsDisposed == false)
 			{
 				this.m_IsDisposed = true;

@@ -17,6 +17,11 @@ namespace ManagedUI.Interop
         /// </summary>
         private unsafe void ReleaseResources()
         {
+            // A second Dispose finds the handles already released and does nothing here.
+            if (m_IsDisposed)
+            {
+                return;
+            }
             m_spWrapping.reset();
             m_ProxyWrapping = null;
             // Called through the observer pointer before reset, while that pointer is still valid.

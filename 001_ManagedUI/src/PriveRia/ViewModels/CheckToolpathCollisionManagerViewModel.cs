@@ -25,8 +25,34 @@ namespace PriveRia.ViewModels
                 if (disposing)
                 {
                     // This check makes a second Dispose call a no-op for this class's own state.
+                    // The first call tears down every command and property through its Destroy
+                    // method.
                     if (!m_IsDisposed)
                     {
+                        DestroyFeaturesListGotFocusCommandProperty();
+                        DestroyFeaturesListLostFocusCommandProperty();
+                        DestroyDeleteCommandProperty();
+                        DestroyOptimizeProjectionCommandProperty();
+                        DestroyResetProjectionCommandProperty();
+                        DestroySelectReachableColorCommandProperty();
+                        DestroySelectUnreachableShoulderColorCommandProperty();
+                        DestroySelectUnreachableShankColorCommandProperty();
+                        DestroySelectUnreachableHolderColorCommandProperty();
+                        DestroyFeaturesProperty();
+                        DestroyHolderClearanceProperty();
+                        DestroyToolProjectionProperty();
+                        DestroyDisplayToolProperty();
+                        DestroyDisplayHolderProperty();
+                        DestroyToolOpacityProperty();
+                        DestroyShowReachableProperty();
+                        DestroyShowUnreachableShoulderProperty();
+                        DestroyShowUnreachableShankProperty();
+                        DestroyShowUnreachableHolderProperty();
+                        DestroyPreviewOpacityProperty();
+                        DestroyReachableColorProperty();
+                        DestroyUnreachableShoulderColorProperty();
+                        DestroyUnreachableShankColorProperty();
+                        DestroyUnreachableHolderColorProperty();
                         m_IsDisposed = true;
                     }
                 }
