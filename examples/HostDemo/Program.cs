@@ -126,13 +126,13 @@ internal static unsafe class Program
         Host.Add(&manager->Features->List, &Host.CreateFeature("Hole 1", 6.8)->Proxy);
         Host.Add(&manager->Features->List, &Host.CreateFeature("Hole 2", 8.5)->Proxy);
         Host.Add(&manager->Processes->List, &Host.CreateProcess("Drill and tap")->Proxy);
-        var dialog = new ProcessHoleManagerViewModel2(manager);
+        var dialog = new ProcessHoleManagerViewModel(manager);
         Console.WriteLine($"features: {string.Join(", ", dialog.ToolpathFeatures.Select(f => f.Diameter.Value))}; processes: {string.Join(", ", dialog.Processes.Select(p => Host.GetText(p.RawNativeModel->Name)))}");
         dialog.ApplyCommand.Execute(null);
         dialog.OKCommand.Execute(null);
         Console.WriteLine($"host: applied {manager->ApplyCount} times, result {manager->Result}");
         dialog.Dispose();
-        dialog = new ProcessHoleManagerViewModel2(manager);
+        dialog = new ProcessHoleManagerViewModel(manager);
         dialog.CancelCommand.Execute(null);
         Console.WriteLine($"opened again and cancelled: result {manager->Result}");
         dialog.Dispose();

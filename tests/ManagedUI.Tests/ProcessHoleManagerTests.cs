@@ -19,7 +19,7 @@ namespace ManagedUI.Tests
         public void OkApplyCancelAndHelpReachTheHostsOperations()
         {
             IProcessHoleManager* manager = ManagerModel();
-            using var dialog = new ProcessHoleManagerViewModel2(manager);
+            using var dialog = new ProcessHoleManagerViewModel(manager);
 
             dialog.ApplyCommand.Execute(null);
             Assert.Equal(1, manager->ApplyCount);
@@ -37,7 +37,7 @@ namespace ManagedUI.Tests
         public void TheListsHoldTheHostsFeaturesAndProcesses()
         {
             IProcessHoleManager* manager = ManagerModel();
-            using var dialog = new ProcessHoleManagerViewModel2(manager);
+            using var dialog = new ProcessHoleManagerViewModel(manager);
 
             Assert.Equal(new[] { 6.8, 8.5 }, dialog.ToolpathFeatures.Select(feature => feature.Diameter.Value));
             Assert.Equal(new[] { "Drill and tap" }, dialog.Processes.Select(process => Host.GetText(process.RawNativeModel->Name)));
@@ -51,7 +51,7 @@ namespace ManagedUI.Tests
         public void DisposingTheDialogClearsItsCommandsAndDisposesItsLists()
         {
             IProcessHoleManager* manager = ManagerModel();
-            var dialog = new ProcessHoleManagerViewModel2(manager);
+            var dialog = new ProcessHoleManagerViewModel(manager);
             var feature = dialog.ToolpathFeatures[0];
 
             dialog.Dispose();

@@ -10,7 +10,7 @@ namespace PriveRia.ViewModels
     /// <summary>
     /// Dialog view model adding the OK, Apply, Cancel and Help commands to the manager model.
     /// </summary>
-    public class ProcessHoleManagerViewModel2 : ProcessHoleManagerModel, IDisposable
+    public class ProcessHoleManagerViewModel : ProcessHoleManagerModel, IDisposable
     {
         private bool m_IsDisposed;
         private ICommand m_OKCommand;
@@ -23,7 +23,7 @@ namespace PriveRia.ViewModels
         /// Opens the dialog on the host's manager: its features and processes, and the commands of
         /// its buttons. Each property registers its destroyer, so teardown clears them.
         /// </summary>
-        public unsafe ProcessHoleManagerViewModel2(IProcessHoleManager* model) : base(model)
+        public unsafe ProcessHoleManagerViewModel(IProcessHoleManager* model) : base(model)
         {
             InitializeToolpathFeatures(ref m_ToolpathFeatures, model->Features);
             InitializeProcesses(ref m_Processes, model->Processes);
