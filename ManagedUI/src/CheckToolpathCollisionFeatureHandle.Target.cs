@@ -8,6 +8,6 @@ public sealed unsafe partial class CheckToolpathCollisionFeatureHandle {
 	[SpecialName]
 	public ICheckToolpathCollisionFeatureReference* op_MemberSelection() => (ICheckToolpathCollisionFeatureReference*)*(long*)pPtr;
 
-	public void reset() => Module1.ResetCollisionFeature(pPtr);
+	public void reset() => NativeMethods.ResetCollisionFeature(pPtr);
 
 }

@@ -10,13 +10,13 @@ public sealed unsafe partial class CheckToolpathCollisionFeatureHandle
         pPtr = (std.NativeCollisionFeature*)NativeModule.NewShared(feature);
     }
 
-    private void ReleaseManaged()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void ReleaseNative() => ReleaseManaged();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeFeatureReferenceHandle
@@ -26,13 +26,13 @@ public sealed unsafe partial class NativeFeatureReferenceHandle
         pPtr = (std.NativeFeatureSet*)NativeModule.NewObserver(observer);
     }
 
-    private void ReleaseManaged()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void ReleaseNative() => ReleaseManaged();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class CollectionObserverHandle
@@ -128,13 +128,13 @@ public sealed unsafe partial class NativeHoleFeatureHandle
         pPtr = (std.NativeHoleReferenceHandle*)NativeModule.NewShared(feature);
     }
 
-    private void gwc()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void gwb() => gwc();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeModelObserverPointer
@@ -144,57 +144,57 @@ public sealed unsafe partial class NativeModelObserverPointer
         pPtr = (std.NativeObserverData*)NativeModule.NewObserver(observer);
     }
 
-    private void gwe()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void gwd() => gwe();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeOwnedPointer
 {
-    private void gtx()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void gtw() => gtx();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeCollectionObserverPointer
 {
-    private void gtz()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void gty() => gtz();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeCollectionHandle
 {
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeCollectionObserverHandle
 {
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeManagerHandle
@@ -204,13 +204,13 @@ public sealed unsafe partial class NativeManagerHandle
         pPtr = (std.NativeManagerStorage*)NativeModule.NewShared(manager);
     }
 
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeManagerObserverHandle
@@ -220,13 +220,13 @@ public sealed unsafe partial class NativeManagerObserverHandle
         pPtr = (std.NativeManagerObserverStorage*)NativeModule.NewObserver(observer);
     }
 
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeProcessHandle
@@ -236,13 +236,13 @@ public sealed unsafe partial class NativeProcessHandle
         pPtr = (std.NativeProcessStorage*)NativeModule.NewShared(process);
     }
 
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }
 
 public sealed unsafe partial class NativeModelObserverHandle2
@@ -252,11 +252,11 @@ public sealed unsafe partial class NativeModelObserverHandle2
         pPtr = (std.NativeModelObserverStorage*)NativeModule.NewObserver(observer);
     }
 
-    private void Dispose_Block_1()
+    private void DisposeNative()
     {
         NativeModule.Destroy(pPtr);
         pPtr = null;
     }
 
-    private void Dispose_Block_7() => Dispose_Block_1();
+    private void FinalizeNative() => DisposeNative();
 }

@@ -11,9 +11,9 @@ public sealed partial class NativeCollectionObserverHandle : IDisposable
     public unsafe ManagedUI.Interop.my* op_MemberSelection() { ManagedUI.Interop.my* ret = *(ManagedUI.Interop.my**)pPtr; GC.KeepAlive(this); return ret; }
     public unsafe void reset() { Module1.gwp(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             jwn();
         }

@@ -1,6 +1,6 @@
 #nullable enable
 
 public sealed unsafe partial class NativeFeatureReferenceHandle {
-	public void reset(ManagedUI.Interop.NativeFeatureData* ptr) => Module1.ResetFeatureSet(pPtr, ptr);
+	public void reset(ManagedUI.Interop.NativeFeatureData* ptr) => NativeMethods.ResetFeatureSet(pPtr, ptr);
 
 }

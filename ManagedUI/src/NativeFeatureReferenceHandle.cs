@@ -11,9 +11,9 @@ public sealed partial class NativeFeatureReferenceHandle : IDisposable {
 	/// </summary>
 	protected void Dispose(bool disposing) {
 		if (disposing)
-			this.ReleaseManaged();
+			this.DisposeNative();
 		else
-			ReleaseNative();
+			FinalizeNative();
 	}
 
 	public void Dispose() {

@@ -17,9 +17,9 @@ public sealed partial class NativeManagerHandle : IDisposable
     /// </summary>
     public unsafe void reset() { Module1.gzg(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             jwr();
         }

@@ -8,9 +8,9 @@ public sealed partial class NativeManagerObserverHandle : IDisposable
     private unsafe std.LayoutBlock32* pPtr;
     public unsafe void reset() { Module1.gws(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             jwt();
         }

@@ -140,35 +140,7 @@ public static unsafe class NativeModule
 }
 
 /// <summary>
-/// The native primitives under the names the generated collection and feature code calls them by.
-/// </summary>
-public static unsafe class Module1
-{
-    public static void* @new(ulong size) => NativeModule.Allocate(size);
-
-    public static void delete(void* p, ulong size) => NativeModule.Free(p, size);
-
-    public static std.NativeFeatureSlot* ekp(std.NativeFeatureSlot* slot, std.NativeBlock* block) => (std.NativeFeatureSlot*)NativeModule.ConstructShared(slot, block);
-
-    public static std.NativeObserverHandle* eko(std.NativeObserverHandle* slot, NativeCollectionModel* ptr) => (std.NativeObserverHandle*)NativeModule.ConstructObserver(slot, ptr);
-
-    public static void emv(std.NativeObserverHandle* pPtr, NativeCollectionModel* ptr) => NativeModule.ResetObserver(pPtr, ptr);
-
-    public static void eiz(NativeCollectionModel* observed) => NativeModule.Detach(observed);
-
-    public static void ema(std.NativeBlockBase* block) => Host.Release((IObservableModelProxy*)block);
-
-    public static void evj(std.NativeHoleReferenceHandle* pPtr) => NativeModule.Reset(pPtr);
-
-    public static void gib(std.NativeObserverData* pPtr, NativeObserverTarget* ptr) => NativeModule.ResetObserver(pPtr, ptr);
-
-    public static void ResetCollisionFeature(std.NativeCollisionFeature* pPtr) => NativeModule.Reset(pPtr);
-
-    public static void ResetFeatureSet(std.NativeFeatureSet* pPtr, NativeFeatureData* ptr) => NativeModule.ResetObserver(pPtr, ptr);
-}
-
-/// <summary>
-/// The native primitives under the names the generated process and manager code calls them by.
+/// The native primitives under the names the generated handle, collection and model code calls them by.
 /// </summary>
 public static unsafe class NativeMethods
 {
@@ -195,4 +167,22 @@ public static unsafe class NativeMethods
     public static void ResetProcessStorage(std.NativeProcessStorage* block) => NativeModule.Reset(block);
 
     public static void ResetModelObserverStorage(std.NativeModelObserverStorage* block, NativeModelObserverTarget* target) => NativeModule.ResetObserver(block, target);
+
+    public static std.NativeFeatureSlot* ConstructCollectionStorage(std.NativeFeatureSlot* block, std.NativeBlock* target) => (std.NativeFeatureSlot*)NativeModule.ConstructShared(block, target);
+
+    public static std.NativeObserverHandle* ConstructObserverStorage(std.NativeObserverHandle* block, NativeCollectionModel* target) => (std.NativeObserverHandle*)NativeModule.ConstructObserver(block, target);
+
+    public static void ResetObserverStorage(std.NativeObserverHandle* block, NativeCollectionModel* target) => NativeModule.ResetObserver(block, target);
+
+    public static void ReleaseObserverTarget(NativeCollectionModel* target) => NativeModule.Detach(target);
+
+    public static void ReleaseObject(std.NativeBlockBase* o) => Host.Release((IObservableModelProxy*)o);
+
+    public static void ResetHoleFeature(std.NativeHoleReferenceHandle* block) => NativeModule.Reset(block);
+
+    public static void ResetModelObserverStorage(std.NativeObserverData* block, NativeObserverTarget* target) => NativeModule.ResetObserver(block, target);
+
+    public static void ResetCollisionFeature(std.NativeCollisionFeature* block) => NativeModule.Reset(block);
+
+    public static void ResetFeatureSet(std.NativeFeatureSet* block, NativeFeatureData* target) => NativeModule.ResetObserver(block, target);
 }

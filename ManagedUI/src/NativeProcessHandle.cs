@@ -19,11 +19,11 @@ public sealed partial class NativeProcessHandle : IDisposable
     /// </summary>
     public unsafe void reset() { Module1.gzh(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
         // True means called from Dispose, false from a finalizer path, and each takes its own
         // native release.
-        if (A_0)
+        if (disposing)
         {
             jwa();
         }

@@ -6,9 +6,9 @@ public sealed partial class NativeWrappingHandle : IDisposable
     public unsafe std.NativeOperationReferenceData* GetWrapping() { std.NativeOperationReferenceData* ret = *(std.NativeOperationReferenceData**)pPtr; GC.KeepAlive(this); return ret; }
     public unsafe void reset() { Module1.gwn(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+    protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
-        if (A_0)
+        if (disposing)
         {
             jwl();
         }

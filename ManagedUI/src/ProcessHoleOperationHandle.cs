@@ -33,10 +33,10 @@ public sealed partial class ProcessHoleOperationHandle : IDisposable
   }
   
   [HandleProcessCorruptedStateExceptions]
-  protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
   {
     // A true argument runs managed cleanup; false releases only the native holder.
-    if (A_0)
+    if (disposing)
     {
       this.DisposeManaged();
     }

@@ -57,9 +57,9 @@ public partial class ChangeAtPointValueCollection :
   protected ObservableCollection<ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel> ObservableItems => (ObservableCollection<ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel>) this.Items;
 
   [HandleProcessCorruptedStateExceptions]
-  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
   {
-    if (!A_0)
+    if (!disposing)
     {
       this.ReleaseNative();
       return;
@@ -91,5 +91,5 @@ public partial class ChangeAtPointValueCollection :
   }
 
   public unsafe delegate ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel ProxyWrapping(
-    IObservableModelProxy* A_0);
+    IObservableModelProxy* proxy);
 }

@@ -204,11 +204,11 @@ namespace ManagedUI.Interop
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected override void Dispose(bool A_0)
+		protected override void Dispose(bool disposing)
 		{
 			// On the finalizer path nothing of this class is released, but the base still gets its
 			// false call.
-			if (!A_0)
+			if (!disposing)
 			{
 				try
 				{

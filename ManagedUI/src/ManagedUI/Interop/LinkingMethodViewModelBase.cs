@@ -46,14 +46,14 @@ namespace ManagedUI.Interop
 			}
 		}
 		
-		protected virtual void raise_PropertyChanged(global::System.Object value0, global::System.ComponentModel.PropertyChangedEventArgs value1)
+		protected virtual void raise_PropertyChanged(global::System.Object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
 		{
 			// A local copy guards against an unsubscribe racing with the null check.
 			global::System.ComponentModel.PropertyChangedEventHandler handler = this.m_PropertyChanged;
 			
 			if (handler != null)
 			{
-				handler.Invoke(value0, value1);
+				handler.Invoke(sender, args);
 			}
 		}
 		
@@ -84,13 +84,13 @@ namespace ManagedUI.Interop
 			}
 		}
 		
-		protected virtual void raise_ErrorsChanged(global::System.Object value0, global::System.ComponentModel.DataErrorsChangedEventArgs value1)
+		protected virtual void raise_ErrorsChanged(global::System.Object sender, global::System.ComponentModel.DataErrorsChangedEventArgs args)
 		{
 			global::System.EventHandler<global::System.ComponentModel.DataErrorsChangedEventArgs> handler = this.m_ErrorsChanged;
 			
 			if (handler != null)
 			{
-				handler.Invoke(value0, value1);
+				handler.Invoke(sender, args);
 			}
 		}
 		

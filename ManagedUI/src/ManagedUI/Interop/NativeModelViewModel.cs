@@ -28,7 +28,7 @@ public sealed partial class NativeHoleFeatureHandle : IDisposable
 
 	public unsafe void reset()
 	{
-		Module1.evj(pPtr);
+		NativeMethods.ResetHoleFeature(pPtr);
 		GC.KeepAlive(this);
 	}
 
@@ -37,10 +37,10 @@ public sealed partial class NativeHoleFeatureHandle : IDisposable
 	{
 		if (disposing)
 		{
-			gwc();
+			DisposeNative();
 			return;
 		}
-		gwb();
+		FinalizeNative();
 	}
 
 	public void Dispose()
@@ -60,10 +60,10 @@ public sealed partial class NativeModelObserverPointer : IDisposable
 	{
 		if (disposing)
 		{
-			gwe();
+			DisposeNative();
 			return;
 		}
-		gwd();
+		FinalizeNative();
 	}
 
 	public void Dispose()
@@ -75,7 +75,7 @@ public sealed partial class NativeModelObserverPointer : IDisposable
 
 	public unsafe void reset(NativeObserverTarget* ptr)
 	{
-		Module1.gib(pPtr, ptr);
+		NativeMethods.ResetModelObserverStorage(pPtr, ptr);
 		GC.KeepAlive(this);
 	}
 }

@@ -54,7 +54,7 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
   }
   
   [SpecialName]
-  protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+  protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs args)
   {
     // Copying the field first means a handler removed on another thread after the null check is
     // not invoked on a null delegate.
@@ -63,7 +63,7 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
     if (eventHandler == null)
       return;
     
-    eventHandler(value0, value1);
+    eventHandler(sender, args);
   }
   
   public virtual void RaisePropertyChanged(string propertyName) => 
@@ -92,14 +92,14 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
   }
   
   [SpecialName]
-  protected virtual void raise_ErrorsChanged(object value0, DataErrorsChangedEventArgs value1)
+  protected virtual void raise_ErrorsChanged(object sender, DataErrorsChangedEventArgs args)
   {
     EventHandler<DataErrorsChangedEventArgs> eventHandler = m_ErrorsChangedHandler;
     
     if (eventHandler == null)
       return;
     
-    eventHandler(value0, value1);
+    eventHandler(sender, args);
   }
   
   public void RaiseErrorsChanged(string propertyName) => 
@@ -128,9 +128,9 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
   /// runs from a finalizer.
   /// </summary>
   [HandleProcessCorruptedStateExceptions]
-  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
   {
-    if (!A_0)
+    if (!disposing)
       return;
     try
     {

@@ -32,14 +32,14 @@ namespace ManagedUI.Interop
 		}
 
 		[SpecialName]
-		protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+		protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs args)
 		{
 			// The handler is copied to a local first, so an unsubscribe on another thread between
 			// the null check and the call cannot cause a null invocation.
 			PropertyChangedEventHandler propertyChangedEventHandler = this.m_PropertyChangedHandler;
 			if (propertyChangedEventHandler != null)
 			{
-				propertyChangedEventHandler(value0, value1);
+				propertyChangedEventHandler(sender, args);
 			}
 		}
 
@@ -74,12 +74,12 @@ namespace ManagedUI.Interop
 		}
 
 		[SpecialName]
-		protected virtual void raise_ErrorsChanged(object value0, DataErrorsChangedEventArgs value1)
+		protected virtual void raise_ErrorsChanged(object sender, DataErrorsChangedEventArgs args)
 		{
 			EventHandler<DataErrorsChangedEventArgs> eventHandler = this.m_ErrorsChangedHandler;
 			if (eventHandler != null)
 			{
-				eventHandler(value0, value1);
+				eventHandler(sender, args);
 			}
 		}
 
@@ -121,9 +121,9 @@ namespace ManagedUI.Interop
 		/// handle.
 		/// </summary>
 		[HandleProcessCorruptedStateExceptions]
-		protected virtual void Dispose(bool A_0)
+		protected virtual void Dispose(bool disposing)
 		{
-			if (!A_0)
+			if (!disposing)
 			{
 				return;
 			}

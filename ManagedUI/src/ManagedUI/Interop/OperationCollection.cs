@@ -56,15 +56,15 @@ return this;
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 
@@ -158,15 +158,15 @@ return result;
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 
@@ -216,13 +216,13 @@ m_spCollectionObserver = new global::NativeCollectionObserverHandle().op_Assign(
 #region Protected Methods
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected virtual unsafe void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected virtual unsafe void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
 try
 {
-Dispose_Block_1();
+ReleaseNativeResources();
 }
 finally
 {
@@ -244,7 +244,7 @@ finally
 }
 else
 {
-Dispose_Block_6();
+FinalizeNative();
 }
 }
 
@@ -264,7 +264,7 @@ GC.KeepAlive( this );
 
 #region Private Methods
 
-private unsafe void Dispose_Block_1()
+private unsafe void ReleaseNativeResources()
 {
 // A second Dispose finds the handles already released and does nothing here.
 if ( m_IsDisposed )
@@ -290,13 +290,13 @@ foreach ( PriveRia.Interop.ProcessHoleOperationReferenceViewModel element in thi
 
 if ( !m_IsDisposed )
 {
-Dispose_Block_6();
+FinalizeNative();
 
 m_IsDisposed = true;
 }
 }
 
-private void Dispose_Block_6()
+private void FinalizeNative()
 {
 }
 
@@ -305,7 +305,7 @@ private void Dispose_Block_6()
 /// <summary>
 /// Creates the managed view model for one native element proxy.
 /// </summary>
-public unsafe delegate PriveRia.Interop.ProcessHoleOperationReferenceViewModel ProxyWrapping(global::IObservableModelProxy* A_0);
+public unsafe delegate PriveRia.Interop.ProcessHoleOperationReferenceViewModel ProxyWrapping(global::IObservableModelProxy* proxy);
 }
 }
 
@@ -337,15 +337,15 @@ GC.KeepAlive( this );
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 
@@ -369,15 +369,15 @@ GC.KeepAlive( this );
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 

@@ -41,9 +41,9 @@ namespace ManagedUI.Interop
             }
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
-            if (A_0)
+            if (disposing)
             {
                 // The handles are disposed in finally blocks even if ReleaseResources throws.
                 try
@@ -83,6 +83,6 @@ namespace ManagedUI.Interop
         /// <summary>
         /// Builds the item view model for one native proxy.
         /// </summary>
-        public unsafe delegate ProcessHoleOperationReferenceViewModel ProxyWrapping(IObservableModelProxy* A_0);
+        public unsafe delegate ProcessHoleOperationReferenceViewModel ProxyWrapping(IObservableModelProxy* proxy);
     }
 }

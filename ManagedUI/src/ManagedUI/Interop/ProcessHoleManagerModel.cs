@@ -30,7 +30,7 @@ namespace ManagedUI.Interop
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_PropertyChanged(object value0, System.ComponentModel.PropertyChangedEventArgs value1) { System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged_; if (handler != null) { handler(value0, value1); } }
+        protected virtual void raise_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args) { System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged_; if (handler != null) { handler(sender, args); } }
         public virtual void RaisePropertyChanged(string propertyName) { raise_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName)); }
         public virtual event EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> ErrorsChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -45,7 +45,7 @@ namespace ManagedUI.Interop
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_ErrorsChanged(object value0, System.ComponentModel.DataErrorsChangedEventArgs value1) { EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> handler = ErrorsChanged_; if (handler != null) { handler(value0, value1); } }
+        protected virtual void raise_ErrorsChanged(object sender, System.ComponentModel.DataErrorsChangedEventArgs args) { EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> handler = ErrorsChanged_; if (handler != null) { handler(sender, args); } }
         public void RaiseErrorsChanged(string propertyName) { raise_ErrorsChanged(this, new System.ComponentModel.DataErrorsChangedEventArgs(propertyName)); }
         [ComponentModel::Browsable(false)]
         public unsafe IProcessHoleManager* RawNativeModel {
@@ -103,11 +103,11 @@ namespace ManagedUI.Interop
         }
 
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             // Only the disposing path releases; nested finally blocks make sure the observer is
             // disposed first and then the manager handle, even if an earlier step throws.
-            if (A_0)
+            if (disposing)
             {
                 try
                 {

@@ -53,7 +53,7 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
   }
   
   [SpecialName]
-  protected virtual void raise_PropertyChanged(object value0, PropertyChangedEventArgs value1)
+  protected virtual void raise_PropertyChanged(object sender, PropertyChangedEventArgs args)
   {
     // Copying the field first means a handler removed on another thread after the null check is
     // not invoked on a null delegate.
@@ -62,7 +62,7 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
     if (eventHandler == null)
       return;
     
-    eventHandler(value0, value1);
+    eventHandler(sender, args);
   }
   
   public virtual void RaisePropertyChanged(string propertyName) => 
@@ -86,14 +86,14 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
   }
   
   [SpecialName]
-  protected virtual void raise_ErrorsChanged(object value0, DataErrorsChangedEventArgs value1)
+  protected virtual void raise_ErrorsChanged(object sender, DataErrorsChangedEventArgs args)
   {
     EventHandler<DataErrorsChangedEventArgs> eventHandler = m_ErrorsChangedHandler;
     
     if (eventHandler == null)
       return;
     
-    eventHandler(value0, value1);
+    eventHandler(sender, args);
   }
 
   [Browsable(false)]
@@ -123,9 +123,9 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
   /// handles to their own cleanup.
   /// </summary>
   [HandleProcessCorruptedStateExceptions]
-  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
   {
-    if (!A_0)
+    if (!disposing)
       return;
     try
     {

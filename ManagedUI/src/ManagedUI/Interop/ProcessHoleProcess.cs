@@ -42,15 +42,15 @@ GC.KeepAlive( this );
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 
@@ -71,15 +71,15 @@ public sealed partial class NativeModelObserverHandle2 : IDisposable
 private unsafe std.NativeModelObserverStorage* pPtr;
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
-if ( A_0 )
+if ( disposing )
 {
-Dispose_Block_1();
+DisposeNative();
 }
 else
 {
-Dispose_Block_7();
+FinalizeNative();
 }
 }
 
@@ -202,15 +202,15 @@ GC.KeepAlive( this );
 }
 
 [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-protected virtual void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+protected virtual void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
 {
 // Order matters: managed references are cleared first, then the observer, then the native model;
 // nested finally blocks ensure each later step still runs if an earlier one throws.
-if ( A_0 )
+if ( disposing )
 {
 try
 {
-Dispose_Block_1();
+DestroyNativeModel();
 }
 finally
 {
@@ -232,7 +232,7 @@ finally
 }
 else
 {
-Dispose_Block_6();
+FinalizeNative();
 }
 }
 
@@ -263,7 +263,7 @@ raise_ErrorsChanged( this, new DataErrorsChangedEventArgs( propertyName ) );
 
 #region Private Methods
 
-private unsafe void Dispose_Block_1()
+private unsafe void DestroyNativeModel()
 {
 // A second Dispose finds it all released and does nothing here.
 if ( m_IsDisposed )
@@ -295,7 +295,7 @@ m_IsDisposed = true;
 }
 }
 
-private void Dispose_Block_6()
+private void FinalizeNative()
 {
 }
 
@@ -308,9 +308,9 @@ private void Dispose_Block_6()
 /// on a property defined in this class that declares the event as a dependant. Not intended to be called directly.
 /// </summary>
 [SpecialName]
-protected virtual void raise_PropertyChanged( object value0, PropertyChangedEventArgs value1 )
+protected virtual void raise_PropertyChanged( object sender, PropertyChangedEventArgs args )
 {
-PropertyChanged?.Invoke( value0, value1 );
+PropertyChanged?.Invoke( sender, args );
 }
 
 /// <summary>
@@ -318,9 +318,9 @@ PropertyChanged?.Invoke( value0, value1 );
 /// on a property defined in this class that declares the event as a dependant.  Not intended to be called directly.
 /// </summary>
 [SpecialName]
-protected virtual void raise_ErrorsChanged( object value0, DataErrorsChangedEventArgs value1 )
+protected virtual void raise_ErrorsChanged( object sender, DataErrorsChangedEventArgs args )
 {
-ErrorsChanged?.Invoke( value0, value1 );
+ErrorsChanged?.Invoke( sender, args );
 }
 
 #endregion Protected Events
@@ -688,13 +688,13 @@ namespace PriveRia.Interop
         /// the native process.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+        protected override void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
         {
-            if ( A_0 )
+            if ( disposing )
             {
                 try
                 {
-                    Dispose_Block_1();
+                    ReleaseManagedResources();
                 }
                 finally
                 {
@@ -705,7 +705,7 @@ namespace PriveRia.Interop
             {
                 try
                 {
-                    Dispose_Block_4();
+                    ReleaseUnmanagedResources();
                 }
                 finally
                 {
@@ -718,7 +718,7 @@ namespace PriveRia.Interop
 
         #region Private Methods
 
-        private void Dispose_Block_1()
+        private void ReleaseManagedResources()
         {
             if ( !m_IsDisposed )
             {
@@ -726,7 +726,7 @@ namespace PriveRia.Interop
             }
         }
 
-        private void Dispose_Block_4()
+        private void ReleaseUnmanagedResources()
         {
         }
         #endregion Private Methods

@@ -33,7 +33,7 @@ namespace ManagedUI.Interop
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_PropertyChanged(object value0, System.ComponentModel.PropertyChangedEventArgs value1) { System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged_; if (handler != null) { handler(value0, value1); } }
+        protected virtual void raise_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args) { System.ComponentModel.PropertyChangedEventHandler handler = PropertyChanged_; if (handler != null) { handler(sender, args); } }
         public virtual void RaisePropertyChanged(string propertyName) { raise_PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName)); }
         public virtual event EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> ErrorsChanged {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -48,17 +48,17 @@ namespace ManagedUI.Interop
             }
         }
         [System.Runtime.CompilerServices.SpecialName]
-        protected virtual void raise_ErrorsChanged(object value0, System.ComponentModel.DataErrorsChangedEventArgs value1) { EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> handler = ErrorsChanged_; if (handler != null) { handler(value0, value1); } }
+        protected virtual void raise_ErrorsChanged(object sender, System.ComponentModel.DataErrorsChangedEventArgs args) { EventHandler<System.ComponentModel.DataErrorsChangedEventArgs> handler = ErrorsChanged_; if (handler != null) { handler(sender, args); } }
 
         [ComponentModel::Browsable(false)]
         public unsafe IProcessHoleProcess* RawNativeModel {
             get { IProcessHoleProcess* ret = m_spNativeModel.GetProcess(); GC.KeepAlive(this); return ret; }
         }
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
             // Only the disposing path releases anything; a false argument does nothing here.
-            if (A_0)
+            if (disposing)
             {
                 // Nested finally blocks make sure the observer and the native model handle are
                 // both disposed even if an earlier step throws. The observer goes before the model

@@ -50,7 +50,7 @@ namespace ManagedUI.Interop
 			}
 		}
 		
-		protected virtual void raise_PropertyChanged(global::System.Object value0, global::System.ComponentModel.PropertyChangedEventArgs value1)
+		protected virtual void raise_PropertyChanged(global::System.Object sender, global::System.ComponentModel.PropertyChangedEventArgs args)
 		{
 			// The handler is copied to a local first, so an unsubscribe between the null check and
 			// the invoke cannot cause a null call.
@@ -58,7 +58,7 @@ namespace ManagedUI.Interop
 			
 			if (handler != null)
 			{
-				handler.Invoke(value0, value1);
+				handler.Invoke(sender, args);
 			}
 		}
 		
@@ -89,13 +89,13 @@ namespace ManagedUI.Interop
 			}
 		}
 		
-		protected virtual void raise_ErrorsChanged(global::System.Object value0, global::System.ComponentModel.DataErrorsChangedEventArgs value1)
+		protected virtual void raise_ErrorsChanged(global::System.Object sender, global::System.ComponentModel.DataErrorsChangedEventArgs args)
 		{
 			global::System.EventHandler<global::System.ComponentModel.DataErrorsChangedEventArgs> handler = this.m_ErrorsChanged;
 			
 			if (handler != null)
 			{
-				handler.Invoke(value0, value1);
+				handler.Invoke(sender, args);
 			}
 		}
 		

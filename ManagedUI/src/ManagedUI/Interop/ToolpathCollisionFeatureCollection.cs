@@ -19,14 +19,14 @@ public sealed partial class NativeOwnedPointer : IDisposable
 	/// </summary>
 	public unsafe NativeOwnedPointer(NativeBlock* block)
 	{
-		NativeFeatureSlot* slot = (NativeFeatureSlot*)Module1.@new(16uL);
+		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(16uL);
 		bool constructed = false;
 		NativeFeatureSlot* result;
 		try
 		{
 			if (slot != null)
 			{
-				result = Module1.ekp(slot, block);
+				result = NativeMethods.ConstructCollectionStorage(slot, block);
 			}
 			else
 			{
@@ -38,7 +38,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				Module1.delete(slot, 16uL);
+				NativeMethods.delete(slot, 16uL);
 			}
 		}
 		pPtr = result;
@@ -59,14 +59,14 @@ public sealed partial class NativeOwnedPointer : IDisposable
 	/// </summary>
 	public unsafe NativeOwnedPointer op_Assign(NativeBlock* ptr)
 	{
-		NativeFeatureSlot* slot = (NativeFeatureSlot*)Module1.@new(16uL);
+		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(16uL);
 		bool constructed = false;
 		NativeFeatureSlot* result;
 		try
 		{
 			if (slot != null)
 			{
-				result = Module1.ekp(slot, ptr);
+				result = NativeMethods.ConstructCollectionStorage(slot, ptr);
 			}
 			else
 			{
@@ -78,7 +78,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				Module1.delete(slot, 16uL);
+				NativeMethods.delete(slot, 16uL);
 			}
 		}
 		NativeModule.Destroy(pPtr);
@@ -92,10 +92,10 @@ public sealed partial class NativeOwnedPointer : IDisposable
 	{
 		if (disposing)
 		{
-			gtx();
+			DisposeNative();
 			return;
 		}
-		gtw();
+		FinalizeNative();
 	}
 
 	public void Dispose()
@@ -116,14 +116,14 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 	/// </summary>
 	public unsafe NativeCollectionObserverPointer op_Assign(NativeCollectionModel* ptr)
 	{
-		NativeObserverHandle* handle = (NativeObserverHandle*)Module1.@new(16uL);
+		NativeObserverHandle* handle = (NativeObserverHandle*)NativeMethods.@new(16uL);
 		bool constructed = false;
 		NativeObserverHandle* result;
 		try
 		{
 			if (handle != null)
 			{
-				result = Module1.eko(handle, ptr);
+				result = NativeMethods.ConstructObserverStorage(handle, ptr);
 			}
 			else
 			{
@@ -135,7 +135,7 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				Module1.delete(handle, 16uL);
+				NativeMethods.delete(handle, 16uL);
 			}
 		}
 		NativeModule.Destroy(pPtr);
@@ -152,11 +152,11 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 	}
 
 	/// <summary>
-	/// Hands ptr to the existing handle through emv instead of allocating a new one.
+	/// Hands ptr to the existing handle through ResetObserverStorage instead of allocating a new one.
 	/// </summary>
 	public unsafe void reset(NativeCollectionModel* ptr)
 	{
-		Module1.emv(pPtr, ptr);
+		NativeMethods.ResetObserverStorage(pPtr, ptr);
 		GC.KeepAlive(this);
 	}
 
@@ -165,10 +165,10 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 	{
 		if (disposing)
 		{
-			gtz();
+			DisposeNative();
 			return;
 		}
-		gty();
+		FinalizeNative();
 	}
 
 	public void Dispose()
@@ -215,7 +215,7 @@ namespace ManagedUI.Interop
 
 		/// <summary>
 		/// Order matters here. The wrapping pointer and delegate are cleared first, and the
-		/// observer is passed to eiz while it is still set and only then nulled. The feature view
+		/// observer is passed to ReleaseObserverTarget while it is still set and only then nulled. The feature view
 		/// models are disposed last, so none of them is disposed while native code can still reach
 		/// the collection.
 		/// </summary>
@@ -228,7 +228,7 @@ namespace ManagedUI.Interop
 			}
 			m_spWrapping.op_Assign(null);
 			m_ProxyWrapping = null;
-			Module1.eiz(m_spCollectionObserver.op_MemberSelection());
+			NativeMethods.ReleaseObserverTarget(m_spCollectionObserver.op_MemberSelection());
 			m_spCollectionObserver.op_Assign(null);
 			// The enumeration walks the wrapped list itself. Null entries are skipped by the
 			// conditional call.
@@ -302,7 +302,7 @@ namespace std
 
 		public static unsafe void ReleaseBlock(NativeBlock* block)
 		{
-			Module1.ema((NativeBlockBase*)block);
+			NativeMethods.ReleaseObject((NativeBlockBase*)block);
 		}
 	}
 }

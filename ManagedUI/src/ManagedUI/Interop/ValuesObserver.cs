@@ -26,10 +26,10 @@ namespace ManagedUI.Interop
 		}
 
 		[HandleProcessCorruptedStateExceptions]
-		protected void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+		protected void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
 			// A disposing call and a finalizer call take separate release paths.
-			if (A_0)
+			if (disposing)
 			{
 				this.jzs();
 			}

@@ -409,10 +409,10 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					// The collection's destroyer is registered through gtn rather than
+					// The collection's destroyer is registered through RegisterFeaturesDestroyer rather than
 					// RegisterCommandDestroyer. It is cleared on its own path, separate from the
 					// command chain.
-					gtn(delegate(global::ManagedUI.Interop.ToolpathCollisionFeatureCollection e)
+					RegisterFeaturesDestroyer(delegate(global::ManagedUI.Interop.ToolpathCollisionFeatureCollection e)
 					{
 						Features = e;
 					});
@@ -444,9 +444,9 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					// Double settings register through gtm, and the boolean settings below
-					// register through gto.
-					base.gtm(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
+					// Double settings register through RegisterEditableDoubleDestroyer, and the
+					// boolean settings below through RegisterEditableBoolDestroyer.
+					base.RegisterEditableDoubleDestroyer(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
 					{
 						HolderClearance = e;
 					});
@@ -477,7 +477,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					base.gtm(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
+					base.RegisterEditableDoubleDestroyer(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
 					{
 						ToolProjection = e;
 					});
@@ -506,7 +506,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						DisplayTool = e;
 					});
@@ -535,7 +535,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						DisplayHolder = e;
 					});
@@ -564,7 +564,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					base.gtm(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
+					base.RegisterEditableDoubleDestroyer(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
 					{
 						ToolOpacity = e;
 					});
@@ -593,7 +593,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						ShowReachable = e;
 					});
@@ -622,7 +622,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						ShowUnreachableShoulder = e;
 					});
@@ -651,7 +651,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						ShowUnreachableShank = e;
 					});
@@ -680,7 +680,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					gto(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
+					RegisterEditableBoolDestroyer(delegate(global::ManagedUI.Interop.EditableBoolViewModel e)
 					{
 						ShowUnreachableHolder = e;
 					});
@@ -709,7 +709,7 @@ namespace PriveRia.Interop
 			{
 				if (value != null)
 				{
-					base.gtm(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
+					base.RegisterEditableDoubleDestroyer(delegate(global::ManagedUI.Interop.EditableDoubleViewModel e)
 					{
 						PreviewOpacity = e;
 					});

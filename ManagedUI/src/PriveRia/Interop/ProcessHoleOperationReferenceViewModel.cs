@@ -214,13 +214,13 @@ namespace PriveRia.Interop
         /// block ensures the base still runs if the local cleanup throws.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
-        protected override void Dispose( [MarshalAs( UnmanagedType.U1 )] bool A_0 )
+        protected override void Dispose( [MarshalAs( UnmanagedType.U1 )] bool disposing )
         {
-            if ( A_0 )
+            if ( disposing )
             {
                 try
                 {
-                    Dispose_Block_1();
+                    ReleaseManagedResources();
                 }
                 finally
                 {
@@ -232,7 +232,7 @@ namespace PriveRia.Interop
                 // The finalizer path has no local work but still chains to the base with false.
                 try
                 {
-                    Dispose_Block_4();
+                    ReleaseUnmanagedResources();
                 }
                 finally
                 {
@@ -249,7 +249,7 @@ namespace PriveRia.Interop
         /// Only records the disposed state; releasing the members happens through the destroyers
         /// registered with the base.
         /// </summary>
-        private void Dispose_Block_1()
+        private void ReleaseManagedResources()
         {
             if ( !m_IsDisposed )
             {
@@ -257,7 +257,7 @@ namespace PriveRia.Interop
             }
         }
 
-        private void Dispose_Block_4()
+        private void ReleaseUnmanagedResources()
         {
         }
 

@@ -59,20 +59,7 @@ namespace PriveRia.Interop
 
         protected void RegisterCoolantDestroyer(Action<CoolantReferenceViewModelCollection> setter) => m_PropertyDestroyers.Add(setter);
 
-        /// <summary>
-        /// Registers the destroyer of a double setting.
-        /// </summary>
-        protected void gtm(Action<EditableDoubleViewModel> setter) => m_PropertyDestroyers.Add(setter);
-
-        /// <summary>
-        /// Registers the destroyer of the features list.
-        /// </summary>
-        protected void gtn(Action<ToolpathCollisionFeatureCollection> setter) => m_PropertyDestroyers.Add(setter);
-
-        /// <summary>
-        /// Registers the destroyer of a boolean setting.
-        /// </summary>
-        protected void gto(Action<EditableBoolViewModel> setter) => m_PropertyDestroyers.Add(setter);
+        protected void RegisterFeaturesDestroyer(Action<ToolpathCollisionFeatureCollection> setter) => m_PropertyDestroyers.Add(setter);
 
         /// <summary>
         /// Each destroyer sets its property to null, which raises the change and disposes the old

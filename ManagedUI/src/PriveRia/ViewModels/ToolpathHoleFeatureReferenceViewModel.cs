@@ -174,9 +174,9 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
   }
 
   [HandleProcessCorruptedStateExceptions]
-  protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+  protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
   {
-    if (!A_0)
+    if (!disposing)
     {
       try
       {
@@ -207,9 +207,9 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
     private bool m_IsDisposed;
 
     [HandleProcessCorruptedStateExceptions]
-    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
     {
-      if (!A_0)
+      if (!disposing)
       {
         try
         {
