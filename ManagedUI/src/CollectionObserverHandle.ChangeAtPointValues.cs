@@ -7,7 +7,7 @@ using System.Runtime.InteropServices;
 
 public sealed partial class CollectionObserverHandle : IDisposable
 {
-  private unsafe LayoutBlock19* pPtr;
+  private unsafe CollectionObserverData* pPtr;
 
   public unsafe NativeCollectionObserver* GetWrappedPointer()
   {

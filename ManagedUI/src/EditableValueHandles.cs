@@ -9,7 +9,7 @@ public sealed partial class SortMethodHandle : IDisposable
 	/// Points to native storage whose first field is the sort method pointer, which is read through
 	/// a double dereference.
 	/// </summary>
-	private unsafe global::std.LayoutBlock03* pPtr;
+	private unsafe global::std.NativeSortMethodPointer* pPtr;
 	
 	public unsafe global::IProcessHoleManager.IEditableSortMethod* GetSortMethod()
 	{
@@ -68,7 +68,7 @@ public sealed partial class ModelObserverHandle : IDisposable
 	/// <summary>
 	/// Wraps the native observer storage for a model. The class has only reset and dispose.
 	/// </summary>
-	private unsafe global::std.LayoutBlock31* pPtr;
+	private unsafe global::std.ModelObserverData* pPtr;
 	
 	public unsafe void reset()
 	{
@@ -107,7 +107,7 @@ public sealed partial class CollectionObserverHandle2 : IDisposable
 	/// <summary>
 	/// The first field of the native storage is the observed value collection pointer.
 	/// </summary>
-	private unsafe global::std.LayoutBlock24* pPtr;
+	private unsafe global::std.ValueCollectionObserverStorage* pPtr;
 	
 	public unsafe global::ManagedUI.Interop.NativeValueCollection* op_MemberSelection()
 	{
@@ -209,7 +209,7 @@ public sealed partial class LinkingModelObserver : IDisposable
 	/// <summary>
 	/// Wraps the native observer storage for a linking model, with reset and dispose only.
 	/// </summary>
-	private unsafe global::std.LayoutBlock28* pPtr;
+	private unsafe global::std.LinkingModelObserverStorage* pPtr;
 	
 	public unsafe void reset()
 	{
@@ -248,7 +248,7 @@ public sealed partial class ProcessModelHandle : IDisposable
 	/// <summary>
 	/// The first field of the native storage is the process model pointer.
 	/// </summary>
-	private unsafe global::std.LayoutBlock21* pPtr;
+	private unsafe global::std.NativeProcessModelPointer* pPtr;
 	
 	public unsafe global::ManagedUI.Interop.NativeProcessModel* op_MemberSelection()
 	{

@@ -2,7 +2,7 @@ using System;
 
 public sealed unsafe partial class NativeHandle : IDisposable
 {
-    private std.LayoutBlock40* pPtr;
+    private std.NativeStoragePointer* pPtr;
 
     /// <summary>
     /// The handle block takes 16 bytes. If ConstructHandle throws, the block is freed in the
@@ -10,9 +10,9 @@ public sealed unsafe partial class NativeHandle : IDisposable
     /// </summary>
     public NativeHandle(std.NativeStorage* storage)
     {
-        std.LayoutBlock40* block = (std.LayoutBlock40*)NativeMethods.@new(16ul);
+        std.NativeStoragePointer* block = (std.NativeStoragePointer*)NativeMethods.@new(16ul);
         bool constructed = false;
-        std.LayoutBlock40* handle;
+        std.NativeStoragePointer* handle;
 
         try
         {
@@ -88,7 +88,7 @@ public sealed unsafe partial class NativeHandle : IDisposable
 
 public sealed unsafe partial class NativeCollectionObserver : IDisposable
 {
-    private std.LayoutBlock16* pPtr;
+    private std.NativeCollectionObserverStorage* pPtr;
 
     /// <summary>
     /// GetItem and op_MemberSelection read the same first field of the block. A null result means
@@ -141,7 +141,7 @@ public sealed unsafe partial class NativeCollectionObserver : IDisposable
 
 public sealed unsafe partial class NativeModelHandle2 : IDisposable
 {
-    private std.LayoutBlock15* pPtr;
+    private std.NativeHoleReferenceHandle* pPtr;
 
     /// <summary>
     /// This getter reads the first field of the handle block, so its result is null after reset.
@@ -193,7 +193,7 @@ public sealed unsafe partial class NativeModelHandle2 : IDisposable
 
 public sealed unsafe partial class NativeModelObserverHandle : IDisposable
 {
-    private std.LayoutBlock37* pPtr;
+    private std.NativeObserverData* pPtr;
 
     public void reset()
     {
@@ -228,7 +228,7 @@ public sealed unsafe partial class NativeModelObserverHandle : IDisposable
 
 public sealed unsafe partial class NativeNodeHandle : IDisposable
 {
-    private std.LayoutBlock12* pPtr;
+    private std.NativeModelData* pPtr;
 
     public NativeModel* GetTarget()
     {
@@ -277,7 +277,7 @@ public sealed unsafe partial class NativeNodeHandle : IDisposable
 
 public sealed unsafe partial class NativeNotifierHandle : IDisposable
 {
-    private std.LayoutBlock35* pPtr;
+    private std.NativeNotifierStorage* pPtr;
 
     public void reset()
     {

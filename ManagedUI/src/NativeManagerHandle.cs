@@ -5,7 +5,7 @@ public sealed partial class NativeManagerHandle : IDisposable
     /// <summary>
     /// Native block whose first field is the manager pointer.
     /// </summary>
-    private unsafe std.LayoutBlock04* pPtr;
+    private unsafe std.NativeManagerStorage* pPtr;
     /// <summary>
     /// KeepAlive keeps this handle from being finalized while the pointer is still being read.
     /// </summary>
@@ -15,18 +15,18 @@ public sealed partial class NativeManagerHandle : IDisposable
     /// <summary>
     /// Releases the native block; the getters must not be used afterwards.
     /// </summary>
-    public unsafe void reset() { Module1.gzg(pPtr); GC.KeepAlive(this); }
+    public unsafe void reset() { NativeMethods.ResetManagerStorage(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
-            jwr();
+            DisposeNative();
         }
 
         else
         {
-            jwq();
+            FinalizeNative();
         }
     }
     /// <summary>

@@ -5,19 +5,19 @@ public sealed partial class NativeManagerObserverHandle : IDisposable
     /// <summary>
     /// Native manager-observer block.
     /// </summary>
-    private unsafe std.LayoutBlock32* pPtr;
-    public unsafe void reset() { Module1.gws(pPtr); GC.KeepAlive(this); }
+    private unsafe std.NativeManagerObserverStorage* pPtr;
+    public unsafe void reset() { NativeMethods.ResetManagerObserverStorage(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
-            jwt();
+            DisposeNative();
         }
 
         else
         {
-            jws();
+            FinalizeNative();
         }
     }
     /// <summary>

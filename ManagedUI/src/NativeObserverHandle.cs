@@ -2,7 +2,7 @@ using System;
 
 public sealed unsafe partial class NativeObserverHandle : IDisposable
 {
-    private LayoutBlock25* pPtr;
+    private ObserverStorage* pPtr;
 
     public void reset()
     {

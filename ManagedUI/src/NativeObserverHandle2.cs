@@ -5,19 +5,19 @@ public sealed partial class NativeObserverHandle2 : IDisposable
     /// <summary>
     /// Native observer block, released through reset or Dispose.
     /// </summary>
-    private unsafe std.LayoutBlock34* pPtr;
-    public unsafe void reset() { Module1.gwl(pPtr); GC.KeepAlive(this); }
+    private unsafe std.NativeModelObserverStorage* pPtr;
+    public unsafe void reset() { NativeMethods.ResetModelObserverStorage(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
-            jwc();
+            DisposeNative();
         }
 
         else
         {
-            jwb();
+            FinalizeNative();
         }
     }
     /// <summary>

@@ -6,7 +6,7 @@ public sealed partial class NativeProcessHandle : IDisposable
     /// Points to a native block whose first field is the process pointer; every getter reads
     /// through it, so it must stay set until reset.
     /// </summary>
-    private unsafe std.LayoutBlock06* pPtr;
+    private unsafe std.NativeProcessStorage* pPtr;
     /// <summary>
     /// KeepAlive keeps this handle from being finalized while the native pointer is still being
     /// read.
@@ -17,7 +17,7 @@ public sealed partial class NativeProcessHandle : IDisposable
     /// <summary>
     /// Releases the native block; getters must not be used afterwards.
     /// </summary>
-    public unsafe void reset() { Module1.gzh(pPtr); GC.KeepAlive(this); }
+    public unsafe void reset() { NativeMethods.ResetProcessStorage(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
@@ -25,12 +25,12 @@ public sealed partial class NativeProcessHandle : IDisposable
         // native release.
         if (disposing)
         {
-            jwa();
+            DisposeNative();
         }
 
         else
         {
-            jvz();
+            FinalizeNative();
         }
     }
     /// <summary>

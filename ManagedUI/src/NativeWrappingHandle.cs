@@ -2,20 +2,20 @@ using System;
 
 public sealed partial class NativeWrappingHandle : IDisposable
 {
-    private unsafe std.LayoutBlock41* pPtr;
+    private unsafe std.NativeCollectionStorage* pPtr;
     public unsafe std.NativeOperationReferenceData* GetWrapping() { std.NativeOperationReferenceData* ret = *(std.NativeOperationReferenceData**)pPtr; GC.KeepAlive(this); return ret; }
-    public unsafe void reset() { Module1.gwn(pPtr); GC.KeepAlive(this); }
+    public unsafe void reset() { NativeMethods.ResetCollectionStorage(pPtr); GC.KeepAlive(this); }
     [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
     protected void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
     {
         if (disposing)
         {
-            jwl();
+            DisposeNative();
         }
 
         else
         {
-            jwk();
+            FinalizeNative();
         }
     }
     public void Dispose() { Dispose(true); GC.SuppressFinalize(this); GC.KeepAlive(this); }
@@ -24,14 +24,14 @@ public sealed partial class NativeWrappingHandle : IDisposable
     /// </summary>
     public unsafe NativeWrappingHandle(std.NativeOperationReferenceData* t)
     {
-        std.LayoutBlock41* _ = (std.LayoutBlock41*)Module1.@new(16UL);
+        std.NativeCollectionStorage* _ = (std.NativeCollectionStorage*)NativeMethods.@new(16UL);
         // Stays true until construction succeeds, so the finally frees the raw block only on
         // failure.
         bool handleExceptionSafeConstructor = true;
         try
         {
             // If allocation returned null the pointer stays null and nothing is built.
-            pPtr = _ == null ? null : Module1.ilg(_, t);
+            pPtr = _ == null ? null : NativeMethods.ConstructCollectionStorage(_, t);
             handleExceptionSafeConstructor = false;
         }
 
@@ -40,7 +40,7 @@ public sealed partial class NativeWrappingHandle : IDisposable
             if (handleExceptionSafeConstructor)
             {
                 // Frees the block with the same 16-byte size it was allocated with.
-                Module1.delete((void*)_, 16UL);
+                NativeMethods.delete((void*)_, 16UL);
             }
         }
     }

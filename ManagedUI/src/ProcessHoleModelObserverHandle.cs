@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 public sealed partial class ProcessHoleModelObserverHandle : IDisposable
 {
-  private unsafe LayoutBlock33* pPtr;
+  private unsafe ProcessHoleModelObserverStorage* pPtr;
 
   public unsafe void reset()
   {

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 
 public sealed partial class ProcessHoleOperationHandle : IDisposable
 {
-  private unsafe LayoutBlock05* pPtr;
+  private unsafe OperationData* pPtr;
 
   /// <summary>
   /// Dereferences the holder block; valid only before the handle is reset or disposed.

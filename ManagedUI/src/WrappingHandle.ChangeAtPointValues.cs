@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 public sealed partial class WrappingHandle : IDisposable
 {
-  private unsafe LayoutBlock44* pPtr;
+  private unsafe WrappingData* pPtr;
 
   public unsafe NativeWrapping* GetWrappedPointer()
   {
@@ -47,9 +47,9 @@ public sealed partial class WrappingHandle : IDisposable
   {
     // Sixteen bytes are allocated for the holder; if construction throws, the finally frees them
     // so the block does not leak.
-    LayoutBlock44* ptr1 = (LayoutBlock44*) NativeModule.@new(16UL);
+    WrappingData* ptr1 = (WrappingData*) NativeModule.@new(16UL);
     bool flag = false;
-    LayoutBlock44* ptr2;
+    WrappingData* ptr2;
     try
     {
       if (ptr1 != null)

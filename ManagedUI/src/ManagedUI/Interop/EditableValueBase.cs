@@ -110,13 +110,13 @@ namespace ManagedUI.Interop
 		/// Derived classes turn the native value into a SortMethod and add it to the given
 		/// collection when the native side reports an insertion.
 		/// </summary>
-		protected abstract unsafe void AddCollectionValue(global::System.Collections.ObjectModel.ObservableCollection<global::PriveRia.ViewModels.ProcessHoleManagerViewModel.SortMethod> collection, global::std.LayoutBlock11* spValue);
+		protected abstract unsafe void AddCollectionValue(global::System.Collections.ObjectModel.ObservableCollection<global::PriveRia.ViewModels.ProcessHoleManagerViewModel.SortMethod> collection, global::std.SortMethodValue* spValue);
 		
 		/// <summary>
 		/// The counterpart of AddCollectionValue, called when the native side reports a removal
 		/// from the collection.
 		/// </summary>
-		protected abstract unsafe void RemoveCollectionValue(global::System.Collections.ObjectModel.ObservableCollection<global::PriveRia.ViewModels.ProcessHoleManagerViewModel.SortMethod> collection, global::std.LayoutBlock11* spValue);
+		protected abstract unsafe void RemoveCollectionValue(global::System.Collections.ObjectModel.ObservableCollection<global::PriveRia.ViewModels.ProcessHoleManagerViewModel.SortMethod> collection, global::std.SortMethodValue* spValue);
 		
 		[Category("EditableValue")]
 		[DisplayName("EnterKeyCommand")]

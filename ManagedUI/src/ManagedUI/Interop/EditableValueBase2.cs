@@ -17,9 +17,9 @@ namespace ManagedUI.Interop
 		/// Derived classes decide how a native value is converted into a RotationAxis and added to
 		/// or removed from the bound collection.
 		/// </summary>
-		protected abstract unsafe void AddCollectionValue(ObservableCollection<ProcessHoleManagerViewModel.RotationAxis> collection, LayoutBlock10* spValue);
+		protected abstract unsafe void AddCollectionValue(ObservableCollection<ProcessHoleManagerViewModel.RotationAxis> collection, RotationAxisValue* spValue);
 
-		protected abstract unsafe void RemoveCollectionValue(ObservableCollection<ProcessHoleManagerViewModel.RotationAxis> collection, LayoutBlock10* spValue);
+		protected abstract unsafe void RemoveCollectionValue(ObservableCollection<ProcessHoleManagerViewModel.RotationAxis> collection, RotationAxisValue* spValue);
 
 		[Category("EditableValue")]
 		[DisplayName("EnterKeyCommand")]
@@ -193,9 +193,9 @@ namespace ManagedUI.Interop
 			}
 			// Each observer's native value is passed on before that observer is reset, because
 			// op_MemberSelection reads through the pointer that reset releases.
-			Module1.gsp(this.m_spStandardValuesObserver.op_MemberSelection());
+			NativeMethods.ReleaseObserverTarget(this.m_spStandardValuesObserver.op_MemberSelection());
 			this.m_spStandardValuesObserver.reset();
-			Module1.gsp(this.m_spRecentValuesObserver.op_MemberSelection());
+			NativeMethods.ReleaseObserverTarget(this.m_spRecentValuesObserver.op_MemberSelection());
 			this.m_spRecentValuesObserver.reset();
 			if (!this.m_IsDisposed)
 			{

@@ -132,7 +132,7 @@ namespace ManagedUI.Interop
 				// The nested finally blocks make sure the observer handle and then the native
 				// model handle are disposed even if an earlier step throws; the observer goes
 				// first.
-				this.jzp();
+				this.DestroyNativeModel();
 			}
 			finally
 			{

@@ -25,7 +25,7 @@ namespace ManagedUI.Interop
             m_spWrapping.reset();
             m_ProxyWrapping = null;
             // Called through the observer pointer before reset, while that pointer is still valid.
-            Module1.grn(m_spCollectionObserver.op_MemberSelection());
+            NativeMethods.ReleaseObserverTarget(m_spCollectionObserver.op_MemberSelection());
             m_spCollectionObserver.reset();
             foreach (ProcessHoleOperationReferenceViewModel item in ObservableItems)
             {

@@ -74,7 +74,7 @@ namespace ManagedUI.Interop
         /// Runs the registered destroyers while the model is still held, then lets go of the
         /// observer and the model.
         /// </summary>
-        private unsafe void jww()
+        private unsafe void DestroyNativeModel()
         {
             if (m_IsDisposed)
             {
@@ -111,7 +111,7 @@ namespace ManagedUI.Interop
             {
                 try
                 {
-                    jww();
+                    DestroyNativeModel();
                 }
 
                 finally

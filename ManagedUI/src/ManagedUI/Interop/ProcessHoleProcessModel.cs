@@ -65,7 +65,7 @@ namespace ManagedUI.Interop
                 // it watches.
                 try
                 {
-                    jwf();
+                    DestroyNativeModel();
                 }
 
                 finally

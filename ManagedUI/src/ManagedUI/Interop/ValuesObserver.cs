@@ -21,7 +21,7 @@ namespace ManagedUI.Interop
 
 		public unsafe void reset()
 		{
-			Module1.gyd(this.pPtr);
+			NativeMethods.ResetObserverStorage(this.pPtr);
 			GC.KeepAlive(this);
 		}
 
@@ -31,11 +31,11 @@ namespace ManagedUI.Interop
 			// A disposing call and a finalizer call take separate release paths.
 			if (disposing)
 			{
-				this.jzs();
+				this.DisposeNative();
 			}
 			else
 			{
-				this.jzr();
+				this.FinalizeNative();
 			}
 		}
 
@@ -46,6 +46,6 @@ namespace ManagedUI.Interop
 			GC.KeepAlive(this);
 		}
 
-		private unsafe std.LayoutBlock23* pPtr;
+		private unsafe std.ValuesObserverStorage* pPtr;
 	}
 }
