@@ -13,7 +13,7 @@ public sealed partial class CollectionObserverHandle : IDisposable
   {
     // Both accessors dereference pPtr, so they must not be called once the holder block is gone.
     NativeCollectionObserver* observer = *(NativeCollectionObserver**) this.pPtr;
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
     return observer;
   }
 
@@ -21,14 +21,14 @@ public sealed partial class CollectionObserverHandle : IDisposable
   public unsafe NativeCollectionObserver* op_MemberSelection()
   {
     NativeCollectionObserver* observer = *(NativeCollectionObserver**) this.pPtr;
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
     return observer;
   }
 
   public unsafe void reset()
   {
     NativeModule.ResetCollectionObserverHolder(this.pPtr);
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [HandleProcessCorruptedStateExceptions]
@@ -48,7 +48,7 @@ public sealed partial class CollectionObserverHandle : IDisposable
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 }

@@ -24,14 +24,14 @@ public sealed partial class NativeWrappingHandle : IDisposable
     /// </summary>
     public unsafe NativeWrappingHandle(std.NativeOperationReferenceData* t)
     {
-        std.NativeCollectionStorage* _ = (std.NativeCollectionStorage*)NativeMethods.@new(16UL);
+        std.NativeCollectionStorage* block = (std.NativeCollectionStorage*)NativeMethods.@new(16UL);
         // Stays true until construction succeeds, so the finally frees the raw block only on
         // failure.
         bool handleExceptionSafeConstructor = true;
         try
         {
             // If allocation returned null the pointer stays null and nothing is built.
-            pPtr = _ == null ? null : NativeMethods.ConstructCollectionStorage(_, t);
+            pPtr = block == null ? null : NativeMethods.ConstructCollectionStorage(block, t);
             handleExceptionSafeConstructor = false;
         }
 
@@ -40,7 +40,7 @@ public sealed partial class NativeWrappingHandle : IDisposable
             if (handleExceptionSafeConstructor)
             {
                 // Frees the block with the same 16-byte size it was allocated with.
-                NativeMethods.delete((void*)_, 16UL);
+                NativeMethods.delete((void*)block, 16UL);
             }
         }
     }

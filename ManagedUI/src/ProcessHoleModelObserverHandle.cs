@@ -10,7 +10,7 @@ public sealed partial class ProcessHoleModelObserverHandle : IDisposable
   public unsafe void reset()
   {
     NativeModule.ResetModelObserverHolder(this.pPtr);
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [HandleProcessCorruptedStateExceptions]
@@ -30,7 +30,7 @@ public sealed partial class ProcessHoleModelObserverHandle : IDisposable
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 }

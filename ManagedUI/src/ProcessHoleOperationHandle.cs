@@ -14,7 +14,7 @@ public sealed partial class ProcessHoleOperationHandle : IDisposable
   public unsafe IProcessHoleOperationReference* GetWrappedPointer()
   {
     IProcessHoleOperationReference* operationReferencePtr = *(IProcessHoleOperationReference**) this.pPtr;
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
     return operationReferencePtr;
   }
 
@@ -22,14 +22,14 @@ public sealed partial class ProcessHoleOperationHandle : IDisposable
   public unsafe IProcessHoleOperationReference* op_MemberSelection()
   {
     IProcessHoleOperationReference* operationReferencePtr = *(IProcessHoleOperationReference**) this.pPtr;
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
     return operationReferencePtr;
   }
 
   public unsafe void reset()
   {
     NativeModule.ResetProcessHoleOperationHolder(this.pPtr);
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [HandleProcessCorruptedStateExceptions]
@@ -49,7 +49,7 @@ public sealed partial class ProcessHoleOperationHandle : IDisposable
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 }

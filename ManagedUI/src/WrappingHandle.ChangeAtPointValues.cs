@@ -12,14 +12,14 @@ public sealed partial class WrappingHandle : IDisposable
     // Reads the first pointer-sized field of the holder block; pPtr must be non-null, which the
     // constructor does not guarantee.
     NativeWrapping* wrapping = *(NativeWrapping**) this.pPtr;
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
     return wrapping;
   }
 
   public unsafe void reset()
   {
     NativeModule.ResetWrappingHolder(this.pPtr);
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [HandleProcessCorruptedStateExceptions]
@@ -39,36 +39,36 @@ public sealed partial class WrappingHandle : IDisposable
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
   
   public unsafe WrappingHandle(NativeWrapping* t)
   {
     // Sixteen bytes are allocated for the holder; if construction throws, the finally frees them
     // so the block does not leak.
-    WrappingData* ptr1 = (WrappingData*) NativeModule.@new(16UL);
-    bool flag = false;
-    WrappingData* ptr2;
+    WrappingData* block = (WrappingData*) NativeModule.@new(16UL);
+    bool constructed = false;
+    WrappingData* result;
     try
     {
-      if (ptr1 != null)
+      if (block != null)
       {
-        ptr2 = NativeModule.ConstructWrappingHolder((void*) ptr1, t);
-        flag = true;
+        result = NativeModule.ConstructWrappingHolder((void*) block, t);
+        constructed = true;
       }
       else
       {
         // A failed allocation leaves pPtr null rather than throwing.
-        ptr2 = null;
-        flag = true;
+        result = null;
+        constructed = true;
       }
     }
     finally
     {
-      if (!flag)
-        NativeModule.delete((void*) ptr1, 16UL);
+      if (!constructed)
+        NativeModule.delete((void*) block, 16UL);
     }
-    this.pPtr = ptr2;
+    this.pPtr = result;
   }
 }

@@ -86,8 +86,8 @@ public partial class ChangeAtPointValueCollection :
   public void Dispose()
   {
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 
   public unsafe delegate ToolpathHoleFeatureReferenceViewModel.ChangeAtPointPropertyValueViewModel ProxyWrapping(

@@ -47,7 +47,7 @@ namespace ManagedUI.Interop
             {
                 if (item != null)
                 {
-                    ((IDisposable)item).Dispose();
+                    item.Dispose();
                 }
             }
             if (!m_IsDisposed)

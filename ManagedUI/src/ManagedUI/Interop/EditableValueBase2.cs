@@ -175,12 +175,9 @@ namespace ManagedUI.Interop
 			get
 			{
 				// With a Value that prints as X, the debugger shows "{X}".
-				string text = "}";
-				ProcessHoleManagerViewModel.RotationAxis value = this.Value;
-				string text2 = value.ToString();
-				string text3 = "{" + text2 + text;
+				string text = "{" + this.Value + "}";
 				GC.KeepAlive(this);
-				return text3;
+				return text;
 			}
 		}
 

@@ -67,7 +67,7 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
   }
   
   public virtual void RaisePropertyChanged(string propertyName) => 
-    raise_PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+    raise_PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 
   public virtual bool HasErrors
   {
@@ -103,7 +103,7 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
   }
   
   public void RaiseErrorsChanged(string propertyName) => 
-    raise_ErrorsChanged((object) this, new DataErrorsChangedEventArgs(propertyName));
+    raise_ErrorsChanged(this, new DataErrorsChangedEventArgs(propertyName));
 
   public bool IsInvalid
   {
@@ -156,7 +156,7 @@ public partial class NativeViewModelBase2 : IViewModelBase, IDisposable
     // Finalization is suppressed only after Dispose(true) returns; KeepAlive keeps this object
     // reachable until that call has finished.
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 }

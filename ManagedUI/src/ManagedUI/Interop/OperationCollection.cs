@@ -285,7 +285,7 @@ m_spCollectionObserver.op_Assign( null );
 // Elements are view models owned by this collection and are disposed with it.
 foreach ( PriveRia.Interop.ProcessHoleOperationReferenceViewModel element in this )
 {
-( ( IDisposable )( element as IDisposable ) )?.Dispose();
+element?.Dispose();
 }
 
 if ( !m_IsDisposed )

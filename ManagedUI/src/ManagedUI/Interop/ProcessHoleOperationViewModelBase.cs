@@ -66,7 +66,7 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
   }
   
   public virtual void RaisePropertyChanged(string propertyName) => 
-    raise_PropertyChanged((object) this, new PropertyChangedEventArgs(propertyName));
+    raise_PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 
   public virtual event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged
   {
@@ -151,10 +151,10 @@ public partial class ProcessHoleOperationViewModelBase : IViewModelBase, IDispos
     // Finalization is suppressed only after Dispose(true) returns; KeepAlive keeps this object
     // reachable until that call has finished.
     this.Dispose(true);
-    GC.SuppressFinalize((object) this);
-    GC.KeepAlive((object) this);
+    GC.SuppressFinalize(this);
+    GC.KeepAlive(this);
   }
 
   public void RaiseErrorsChanged(string propertyName) => 
-    raise_ErrorsChanged((object) this, new DataErrorsChangedEventArgs(propertyName));
+    raise_ErrorsChanged(this, new DataErrorsChangedEventArgs(propertyName));
 }

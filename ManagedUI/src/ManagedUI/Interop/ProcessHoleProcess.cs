@@ -419,10 +419,9 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterPropertyDestroyer( operations => Operations = operations );
 
-                ManagedUI.Interop.OperationCollection temp = m_Operations;
-                if ( temp != value )
+                ManagedUI.Interop.OperationCollection old = m_Operations;
+                if ( old != value )
                 {
-                    ManagedUI.Interop.OperationCollection old = temp;
                     m_Operations = value;
                     RaisePropertyChanged( PropertyName_Operations );
 
@@ -448,14 +447,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => OperationsListGotFocusCommand = command );
 
-                ICommand temp = m_OperationsListGotFocusCommand;
-                if ( temp != value )
+                ICommand old = m_OperationsListGotFocusCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_OperationsListGotFocusCommand = value;
                     RaisePropertyChanged( PropertyName_OperationsListGotFocusCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -475,14 +473,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => OperationsListLostFocusCommand = command );
 
-                ICommand temp = m_OperationsListLostFocusCommand;
-                if ( temp != value )
+                ICommand old = m_OperationsListLostFocusCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_OperationsListLostFocusCommand = value;
                     RaisePropertyChanged( PropertyName_OperationsListLostFocusCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -502,14 +499,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => EditSelectedOperationCommand = command );
 
-                ICommand temp = m_EditSelectedOperationCommand;
-                if ( temp != value )
+                ICommand old = m_EditSelectedOperationCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_EditSelectedOperationCommand = value;
                     RaisePropertyChanged( PropertyName_EditSelectedOperationCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -529,14 +525,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => MoveSelectedOperationsUpCommand = command );
 
-                ICommand temp = m_MoveSelectedOperationsUpCommand;
-                if ( temp != value )
+                ICommand old = m_MoveSelectedOperationsUpCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_MoveSelectedOperationsUpCommand = value;
                     RaisePropertyChanged( PropertyName_MoveSelectedOperationsUpCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -556,14 +551,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => MoveSelectedOperationsDownCommand = command );
 
-                ICommand temp = m_MoveSelectedOperationsDownCommand;
-                if ( temp != value )
+                ICommand old = m_MoveSelectedOperationsDownCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_MoveSelectedOperationsDownCommand = value;
                     RaisePropertyChanged( PropertyName_MoveSelectedOperationsDownCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -583,14 +577,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => MoveSelectedOperationsToTopCommand = command );
 
-                ICommand temp = m_MoveSelectedOperationsToTopCommand;
-                if ( temp != value )
+                ICommand old = m_MoveSelectedOperationsToTopCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_MoveSelectedOperationsToTopCommand = value;
                     RaisePropertyChanged( PropertyName_MoveSelectedOperationsToTopCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -610,14 +603,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => MoveSelectedOperationsToBottomCommand = command );
 
-                ICommand temp = m_MoveSelectedOperationsToBottomCommand;
-                if ( temp != value )
+                ICommand old = m_MoveSelectedOperationsToBottomCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_MoveSelectedOperationsToBottomCommand = value;
                     RaisePropertyChanged( PropertyName_MoveSelectedOperationsToBottomCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -637,14 +629,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => AddOperationCommand = command );
 
-                ICommand temp = m_AddOperationCommand;
-                if ( temp != value )
+                ICommand old = m_AddOperationCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_AddOperationCommand = value;
                     RaisePropertyChanged( PropertyName_AddOperationCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -664,14 +655,13 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => DeleteSelectedOperationsCommand = command );
 
-                ICommand temp = m_DeleteSelectedOperationsCommand;
-                if ( temp != value )
+                ICommand old = m_DeleteSelectedOperationsCommand;
+                if ( old != value )
                 {
-                    ICommand old = temp;
                     m_DeleteSelectedOperationsCommand = value;
                     RaisePropertyChanged( PropertyName_DeleteSelectedOperationsCommand );
 
-                    ( ( IDisposable )( old as IDisposable ) )?.Dispose();
+                    ( old as IDisposable )?.Dispose();
                 }
 
                 GC.KeepAlive( this );

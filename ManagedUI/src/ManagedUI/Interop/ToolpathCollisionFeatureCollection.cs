@@ -237,7 +237,7 @@ namespace ManagedUI.Interop
 				while (enumerator.MoveNext())
 				{
 					CheckToolpathCollisionFeatureReferenceViewModel current = enumerator.Current;
-					((IDisposable)current)?.Dispose();
+					current?.Dispose();
 				}
 			}
 			// The flag stops FinalizeNative from running more than once when disposal is repeated.
@@ -267,11 +267,11 @@ namespace ManagedUI.Interop
 				{
 					try
 					{
-						((IDisposable)m_spCollectionObserver).Dispose();
+						m_spCollectionObserver.Dispose();
 					}
 					finally
 					{
-						((IDisposable)m_spWrapping).Dispose();
+						m_spWrapping.Dispose();
 					}
 				}
 				return;

@@ -6,9 +6,7 @@ public partial class ChangeAtPointModalContentViewModel : TypedModalContentBase 
 	private ChangeAtPointModalViewModel? m_TypedContent;
 
 	private void DisposeTypedContent() {
-		ChangeAtPointModalViewModel? v = m_TypedContent;
-		if (v is not null)
-			((IDisposable)v).Dispose();
+		m_TypedContent?.Dispose();
 		GC.KeepAlive(this);
 	}
 

@@ -37,25 +37,25 @@ namespace PriveRia.Interop {
 		private void DetachChangeSettingsHandlers() {
 			EditableBoolViewModel? v = m_ChangeJumpHeight;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeClearance;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeRetract;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeDepth;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeFeedRate;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeDwell;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			v = m_ChangeStop;
 			if (v is not null)
-				((INotifyPropertyChanged)v).PropertyChanged -= OnChangeSettingsValuePropertyChanged;
+				v.PropertyChanged -= OnChangeSettingsValuePropertyChanged;
 			GC.KeepAlive(this);
 		}
 

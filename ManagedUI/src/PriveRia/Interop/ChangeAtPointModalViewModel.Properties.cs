@@ -88,7 +88,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeJumpHeight = value;
 					RaisePropertyChanged(nameof(ChangeJumpHeight));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -103,7 +103,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_JumpHeight = value;
 					RaisePropertyChanged(nameof(JumpHeight));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -118,7 +118,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeClearance = value;
 					RaisePropertyChanged(nameof(ChangeClearance));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -133,7 +133,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_Clearance = value;
 					RaisePropertyChanged(nameof(Clearance));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -148,7 +148,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeRetract = value;
 					RaisePropertyChanged(nameof(ChangeRetract));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -163,7 +163,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_Retract = value;
 					RaisePropertyChanged(nameof(Retract));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -178,7 +178,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeDepth = value;
 					RaisePropertyChanged(nameof(ChangeDepth));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -193,7 +193,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_Depth = value;
 					RaisePropertyChanged(nameof(Depth));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -208,7 +208,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeFeedRate = value;
 					RaisePropertyChanged(nameof(ChangeFeedRate));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -223,7 +223,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_FeedRate = value;
 					RaisePropertyChanged(nameof(FeedRate));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -238,7 +238,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeDwell = value;
 					RaisePropertyChanged(nameof(ChangeDwell));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -253,7 +253,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_Dwell = value;
 					RaisePropertyChanged(nameof(Dwell));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -268,7 +268,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ChangeStop = value;
 					RaisePropertyChanged(nameof(ChangeStop));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -283,7 +283,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_ManualText = value;
 					RaisePropertyChanged(nameof(ManualText));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -300,7 +300,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_CannedText = value;
 					RaisePropertyChanged(nameof(CannedText));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -315,7 +315,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_CannedTextOptions = value;
 					RaisePropertyChanged(nameof(CannedTextOptions));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -330,7 +330,7 @@ namespace PriveRia.Interop {
 				if (!ReferenceEquals(previous, value)) {
 					m_Coolant = value;
 					RaisePropertyChanged(nameof(Coolant));
-					((IDisposable?)previous)?.Dispose();
+					previous?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}

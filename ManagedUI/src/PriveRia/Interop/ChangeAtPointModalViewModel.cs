@@ -62,7 +62,7 @@ public partial class ChangeAtPointModalViewModel
         m_NCLocations = Enum.GetValues<CannedTextReferenceViewModel.NCLocation>();
         foreach (EditableBoolViewModel setting in new[] { m_ChangeJumpHeight, m_ChangeClearance, m_ChangeRetract, m_ChangeDepth, m_ChangeFeedRate, m_ChangeDwell, m_ChangeStop })
         {
-            ((INotifyPropertyChanged)setting).PropertyChanged += OnChangeSettingsValuePropertyChanged;
+            setting.PropertyChanged += OnChangeSettingsValuePropertyChanged;
         }
     }
 

@@ -113,18 +113,16 @@ namespace PriveRia.Interop
 				}
 				// Assigning the same instance is a no-op. Without this check, re-assigning the
 				// current command would dispose the object still being held.
-				ICommand featuresListGotFocusCommand = m_FeaturesListGotFocusCommand;
-				if (featuresListGotFocusCommand != value)
+				ICommand old = m_FeaturesListGotFocusCommand;
+				if (old != value)
 				{
-					// The old value is kept so it can be disposed only after the field is replaced
-					// and the change is raised. Bindings then never see a disposed command as the
-					// current value.
-					ICommand obj = featuresListGotFocusCommand;
+					// The old value is disposed only after the field is replaced and the change is
+					// raised. Bindings then never see a disposed command as the current value.
 					m_FeaturesListGotFocusCommand = value;
 					RaisePropertyChanged("FeaturesListGotFocusCommand");
 					// Commands need not be disposable, so only those that implement IDisposable
 					// are released.
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -151,13 +149,12 @@ namespace PriveRia.Interop
 						FeaturesListLostFocusCommand = e;
 					});
 				}
-				ICommand featuresListLostFocusCommand = m_FeaturesListLostFocusCommand;
-				if (featuresListLostFocusCommand != value)
+				ICommand old = m_FeaturesListLostFocusCommand;
+				if (old != value)
 				{
-					ICommand obj = featuresListLostFocusCommand;
 					m_FeaturesListLostFocusCommand = value;
 					RaisePropertyChanged("FeaturesListLostFocusCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -184,13 +181,12 @@ namespace PriveRia.Interop
 						DeleteCommand = e;
 					});
 				}
-				ICommand deleteCommand = m_DeleteCommand;
-				if (deleteCommand != value)
+				ICommand old = m_DeleteCommand;
+				if (old != value)
 				{
-					ICommand obj = deleteCommand;
 					m_DeleteCommand = value;
 					RaisePropertyChanged("DeleteCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -217,13 +213,12 @@ namespace PriveRia.Interop
 						OptimizeProjectionCommand = e;
 					});
 				}
-				ICommand optimizeProjectionCommand = m_OptimizeProjectionCommand;
-				if (optimizeProjectionCommand != value)
+				ICommand old = m_OptimizeProjectionCommand;
+				if (old != value)
 				{
-					ICommand obj = optimizeProjectionCommand;
 					m_OptimizeProjectionCommand = value;
 					RaisePropertyChanged("OptimizeProjectionCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -250,13 +245,12 @@ namespace PriveRia.Interop
 						ResetProjectionCommand = e;
 					});
 				}
-				ICommand resetProjectionCommand = m_ResetProjectionCommand;
-				if (resetProjectionCommand != value)
+				ICommand old = m_ResetProjectionCommand;
+				if (old != value)
 				{
-					ICommand obj = resetProjectionCommand;
 					m_ResetProjectionCommand = value;
 					RaisePropertyChanged("ResetProjectionCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -283,13 +277,12 @@ namespace PriveRia.Interop
 						SelectReachableColorCommand = e;
 					});
 				}
-				ICommand selectReachableColorCommand = m_SelectReachableColorCommand;
-				if (selectReachableColorCommand != value)
+				ICommand old = m_SelectReachableColorCommand;
+				if (old != value)
 				{
-					ICommand obj = selectReachableColorCommand;
 					m_SelectReachableColorCommand = value;
 					RaisePropertyChanged("SelectReachableColorCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -316,13 +309,12 @@ namespace PriveRia.Interop
 						SelectUnreachableShoulderColorCommand = e;
 					});
 				}
-				ICommand selectUnreachableShoulderColorCommand = m_SelectUnreachableShoulderColorCommand;
-				if (selectUnreachableShoulderColorCommand != value)
+				ICommand old = m_SelectUnreachableShoulderColorCommand;
+				if (old != value)
 				{
-					ICommand obj = selectUnreachableShoulderColorCommand;
 					m_SelectUnreachableShoulderColorCommand = value;
 					RaisePropertyChanged("SelectUnreachableShoulderColorCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -349,13 +341,12 @@ namespace PriveRia.Interop
 						SelectUnreachableShankColorCommand = e;
 					});
 				}
-				ICommand selectUnreachableShankColorCommand = m_SelectUnreachableShankColorCommand;
-				if (selectUnreachableShankColorCommand != value)
+				ICommand old = m_SelectUnreachableShankColorCommand;
+				if (old != value)
 				{
-					ICommand obj = selectUnreachableShankColorCommand;
 					m_SelectUnreachableShankColorCommand = value;
 					RaisePropertyChanged("SelectUnreachableShankColorCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -382,13 +373,12 @@ namespace PriveRia.Interop
 						SelectUnreachableHolderColorCommand = e;
 					});
 				}
-				ICommand selectUnreachableHolderColorCommand = m_SelectUnreachableHolderColorCommand;
-				if (selectUnreachableHolderColorCommand != value)
+				ICommand old = m_SelectUnreachableHolderColorCommand;
+				if (old != value)
 				{
-					ICommand obj = selectUnreachableHolderColorCommand;
 					m_SelectUnreachableHolderColorCommand = value;
 					RaisePropertyChanged("SelectUnreachableHolderColorCommand");
-					if (obj is IDisposable disposable)
+					if (old is IDisposable disposable)
 					{
 						disposable.Dispose();
 					}
@@ -417,16 +407,15 @@ namespace PriveRia.Interop
 						Features = e;
 					});
 				}
-				global::ManagedUI.Interop.ToolpathCollisionFeatureCollection features = m_Features;
-				if (features != value)
+				global::ManagedUI.Interop.ToolpathCollisionFeatureCollection old = m_Features;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.ToolpathCollisionFeatureCollection obj = features;
 					m_Features = value;
 					RaisePropertyChanged("Features");
 					// The replaced collection is disposed. That releases its native observer and
 					// every feature view model in it, so a caller must not keep using the old
 					// collection after a new one is set.
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -451,15 +440,14 @@ namespace PriveRia.Interop
 						HolderClearance = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableDoubleViewModel holderClearance = m_HolderClearance;
-				if (holderClearance != value)
+				global::ManagedUI.Interop.EditableDoubleViewModel old = m_HolderClearance;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableDoubleViewModel obj = holderClearance;
 					m_HolderClearance = value;
 					RaisePropertyChanged("HolderClearance");
 					// Each replaced editable setting is disposed here, so this view model is the
 					// only owner of the instances it exposes.
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -482,13 +470,12 @@ namespace PriveRia.Interop
 						ToolProjection = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableDoubleViewModel toolProjection = m_ToolProjection;
-				if (toolProjection != value)
+				global::ManagedUI.Interop.EditableDoubleViewModel old = m_ToolProjection;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableDoubleViewModel obj = toolProjection;
 					m_ToolProjection = value;
 					RaisePropertyChanged("ToolProjection");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -511,13 +498,12 @@ namespace PriveRia.Interop
 						DisplayTool = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel displayTool = m_DisplayTool;
-				if (displayTool != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_DisplayTool;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = displayTool;
 					m_DisplayTool = value;
 					RaisePropertyChanged("DisplayTool");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -540,13 +526,12 @@ namespace PriveRia.Interop
 						DisplayHolder = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel displayHolder = m_DisplayHolder;
-				if (displayHolder != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_DisplayHolder;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = displayHolder;
 					m_DisplayHolder = value;
 					RaisePropertyChanged("DisplayHolder");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -569,13 +554,12 @@ namespace PriveRia.Interop
 						ToolOpacity = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableDoubleViewModel toolOpacity = m_ToolOpacity;
-				if (toolOpacity != value)
+				global::ManagedUI.Interop.EditableDoubleViewModel old = m_ToolOpacity;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableDoubleViewModel obj = toolOpacity;
 					m_ToolOpacity = value;
 					RaisePropertyChanged("ToolOpacity");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -598,13 +582,12 @@ namespace PriveRia.Interop
 						ShowReachable = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel showReachable = m_ShowReachable;
-				if (showReachable != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_ShowReachable;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = showReachable;
 					m_ShowReachable = value;
 					RaisePropertyChanged("ShowReachable");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -627,13 +610,12 @@ namespace PriveRia.Interop
 						ShowUnreachableShoulder = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel showUnreachableShoulder = m_ShowUnreachableShoulder;
-				if (showUnreachableShoulder != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_ShowUnreachableShoulder;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = showUnreachableShoulder;
 					m_ShowUnreachableShoulder = value;
 					RaisePropertyChanged("ShowUnreachableShoulder");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -656,13 +638,12 @@ namespace PriveRia.Interop
 						ShowUnreachableShank = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel showUnreachableShank = m_ShowUnreachableShank;
-				if (showUnreachableShank != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_ShowUnreachableShank;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = showUnreachableShank;
 					m_ShowUnreachableShank = value;
 					RaisePropertyChanged("ShowUnreachableShank");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -685,13 +666,12 @@ namespace PriveRia.Interop
 						ShowUnreachableHolder = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableBoolViewModel showUnreachableHolder = m_ShowUnreachableHolder;
-				if (showUnreachableHolder != value)
+				global::ManagedUI.Interop.EditableBoolViewModel old = m_ShowUnreachableHolder;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableBoolViewModel obj = showUnreachableHolder;
 					m_ShowUnreachableHolder = value;
 					RaisePropertyChanged("ShowUnreachableHolder");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}
@@ -714,13 +694,12 @@ namespace PriveRia.Interop
 						PreviewOpacity = e;
 					});
 				}
-				global::ManagedUI.Interop.EditableDoubleViewModel previewOpacity = m_PreviewOpacity;
-				if (previewOpacity != value)
+				global::ManagedUI.Interop.EditableDoubleViewModel old = m_PreviewOpacity;
+				if (old != value)
 				{
-					global::ManagedUI.Interop.EditableDoubleViewModel obj = previewOpacity;
 					m_PreviewOpacity = value;
 					RaisePropertyChanged("PreviewOpacity");
-					obj?.Dispose();
+					old?.Dispose();
 				}
 				GC.KeepAlive(this);
 			}

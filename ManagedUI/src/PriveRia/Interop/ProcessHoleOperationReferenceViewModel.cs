@@ -70,10 +70,9 @@ namespace PriveRia.Interop
 
                 // Only a real change raises PropertyChanged and disposes the previous command;
                 // assigning the same instance again is a no-op apart from the registration above.
-                System.Windows.Input.ICommand temp = m_DataGridCellGotFocusCommand;
-                if ( temp != value )
+                System.Windows.Input.ICommand old = m_DataGridCellGotFocusCommand;
+                if ( old != value )
                 {
-                    System.Windows.Input.ICommand old = temp;
                     m_DataGridCellGotFocusCommand = value;
                     RaisePropertyChanged( PropertyName_DataGridCellGotFocusCommand );
 
@@ -104,10 +103,9 @@ namespace PriveRia.Interop
                 if (value != null)
                     RegisterCommandDestroyer( command => DataGridCellLostFocusCommand = command );
 
-                System.Windows.Input.ICommand temp = m_DataGridCellLostFocusCommand;
-                if ( temp != value )
+                System.Windows.Input.ICommand old = m_DataGridCellLostFocusCommand;
+                if ( old != value )
                 {
-                    System.Windows.Input.ICommand old = temp;
                     m_DataGridCellLostFocusCommand = value;
                     RaisePropertyChanged( PropertyName_DataGridCellLostFocusCommand );
 
@@ -135,14 +133,13 @@ namespace PriveRia.Interop
                 if (!(value is null))
                     RegisterBoolDestroyer( viewModel => IsEdited = viewModel );
 
-                EditableBoolViewModel temp = m_IsEdited;
-                if ( temp != value )
+                EditableBoolViewModel old = m_IsEdited;
+                if ( old != value )
                 {
-                    EditableBoolViewModel old = temp;
                     m_IsEdited = value;
                     RaisePropertyChanged( PropertyName_IsEdited );
 
-                    ( ( IDisposable )old )?.Dispose();
+                    old?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -163,14 +160,13 @@ namespace PriveRia.Interop
                 if (!(value is null))
                     RegisterDoubleDestroyer( viewModel => Diameter = viewModel );
 
-                EditableDoubleViewModel temp = m_Diameter;
-                if ( temp != value )
+                EditableDoubleViewModel old = m_Diameter;
+                if ( old != value )
                 {
-                    EditableDoubleViewModel old = temp;
                     m_Diameter = value;
                     RaisePropertyChanged( PropertyName_Diameter );
 
-                    ( ( IDisposable )old )?.Dispose();
+                    old?.Dispose();
                 }
 
                 GC.KeepAlive( this );
@@ -191,14 +187,13 @@ namespace PriveRia.Interop
                 if (!(value is null))
                     RegisterDoubleDestroyer( viewModel => ZDepth = viewModel );
 
-                EditableDoubleViewModel temp = m_ZDepth;
-                if ( temp != value )
+                EditableDoubleViewModel old = m_ZDepth;
+                if ( old != value )
                 {
-                    EditableDoubleViewModel old = temp;
                     m_ZDepth = value;
                     RaisePropertyChanged( PropertyName_ZDepth );
 
-                    ( ( IDisposable )old )?.Dispose();
+                    old?.Dispose();
                 }
 
                 GC.KeepAlive( this );

@@ -122,7 +122,7 @@ namespace PriveRia.Interop
                     RaisePropertyChanged("Diameter");
                     if ((object)oldDiameter != null)
                     {
-                        ((IDisposable)oldDiameter).Dispose();
+                        oldDiameter.Dispose();
                     }
                 }
             }
@@ -149,7 +149,7 @@ namespace PriveRia.Interop
                     RaisePropertyChanged("ChangedProperties");
                     if (oldProperties != null)
                     {
-                        ((IDisposable)oldProperties).Dispose();
+                        oldProperties.Dispose();
                     }
                 }
             }

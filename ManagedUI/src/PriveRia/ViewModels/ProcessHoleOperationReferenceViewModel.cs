@@ -36,7 +36,7 @@ public partial class ProcessHoleOperationReferenceViewModel : ProcessHoleOperati
     this.RaisePropertyChanged("DataGridCellGotFocusCommand");
     if (command is IDisposable disposable)
       disposable.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [DisplayName("DataGridCellLostFocusCommand")]
@@ -50,7 +50,7 @@ public partial class ProcessHoleOperationReferenceViewModel : ProcessHoleOperati
     this.RaisePropertyChanged("DataGridCellLostFocusCommand");
     if (command is IDisposable disposable)
       disposable.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   private void DestroyIsEditedProperty()
@@ -61,7 +61,7 @@ public partial class ProcessHoleOperationReferenceViewModel : ProcessHoleOperati
     this.m_IsEdited = (EditableBoolViewModel) null;
     this.RaisePropertyChanged("IsEdited");
     viewModelBase?.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   private void DestroyDiameterProperty()
@@ -71,7 +71,7 @@ public partial class ProcessHoleOperationReferenceViewModel : ProcessHoleOperati
     this.m_Diameter = (EditableDoubleViewModel) null;
     this.RaisePropertyChanged("Diameter");
     viewModelBase?.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   private void DestroyZDepthProperty()
@@ -81,7 +81,7 @@ public partial class ProcessHoleOperationReferenceViewModel : ProcessHoleOperati
     this.m_ZDepth = (EditableDoubleViewModel) null;
     this.RaisePropertyChanged("ZDepth");
     viewModelBase?.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [HandleProcessCorruptedStateExceptions]

@@ -42,7 +42,7 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
     this.RaisePropertyChanged("DataGridCellGotFocusCommand");
     if (command is IDisposable disposable)
       disposable.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   [DisplayName("DataGridCellLostFocusCommand")]
@@ -56,7 +56,7 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
     this.RaisePropertyChanged("DataGridCellLostFocusCommand");
     if (command is IDisposable disposable)
       disposable.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   private void DestroyDiameterProperty()
@@ -67,7 +67,7 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
     this.m_Diameter = (EditableDoubleViewModel) null;
     this.RaisePropertyChanged("Diameter");
     viewModelBase?.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
   
   public ChangeAtPointValueCollection ChangedProperties => this.m_ChangedProperties;
@@ -81,7 +81,7 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
     this.m_ChangedProperties = (ChangeAtPointValueCollection) null;
     this.RaisePropertyChanged("ChangedProperties");
     viewModelBase?.Dispose();
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
 
   public bool IsChangedProperties
@@ -170,7 +170,7 @@ public partial class ToolpathHoleFeatureReferenceViewModel : NativeBackedViewMod
         this.m_ChangedPropertiesMap.Remove(ToolpathHoleFeatureReferenceViewModel.ChangeAtPointProperty.Tool);
         break;
     }
-    GC.KeepAlive((object) this);
+    GC.KeepAlive(this);
   }
 
   [HandleProcessCorruptedStateExceptions]
