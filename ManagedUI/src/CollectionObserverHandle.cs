@@ -10,7 +10,7 @@ public sealed partial class CollectionObserverHandle : IDisposable
     /// </summary>
     public unsafe CollectionObserverHandle op_Assign(ManagedUI.Interop.NativeCollectionObserver* ptr)
     {
-        std.CollectionObserverData* data = (std.CollectionObserverData*)NativeModule.Allocate(16ul);
+        std.CollectionObserverData* data = (std.CollectionObserverData*)NativeModule.Allocate(NativeModule.BlockSize);
         bool constructed = false;
         std.CollectionObserverData* result;
         try
@@ -26,7 +26,7 @@ public sealed partial class CollectionObserverHandle : IDisposable
             // keeps it.
             if (!constructed)
             {
-                NativeModule.Free(data, 16ul);
+                NativeModule.Free(data, NativeModule.BlockSize);
             }
         }
         NativeModule.Destroy(pPtr);

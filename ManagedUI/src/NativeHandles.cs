@@ -10,7 +10,7 @@ public sealed unsafe partial class NativeHandle : IDisposable
     /// </summary>
     public NativeHandle(std.NativeStorage* storage)
     {
-        std.NativeStoragePointer* block = (std.NativeStoragePointer*)NativeMethods.@new(16ul);
+        std.NativeStoragePointer* block = (std.NativeStoragePointer*)NativeMethods.@new(NativeModule.BlockSize);
         bool constructed = false;
         std.NativeStoragePointer* handle;
 
@@ -33,7 +33,7 @@ public sealed unsafe partial class NativeHandle : IDisposable
             if (!constructed)
             {
                 // The size passed to delete must match the 16 passed to new.
-                NativeMethods.delete(block, 16ul);
+                NativeMethods.delete(block, NativeModule.BlockSize);
             }
         }
         pPtr = handle;

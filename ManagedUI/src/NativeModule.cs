@@ -11,7 +11,7 @@ using ManagedUI.Interop;
 /// </summary>
 public static unsafe class NativeModule
 {
-    private const ulong BlockSize = 16;
+    internal const ulong BlockSize = 16;
 
     public static void* Allocate(ulong size) => NativeMemory.AllocZeroed((nuint)size);
 

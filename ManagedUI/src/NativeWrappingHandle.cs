@@ -24,7 +24,7 @@ public sealed partial class NativeWrappingHandle : IDisposable
     /// </summary>
     public unsafe NativeWrappingHandle(std.NativeOperationReferenceData* t)
     {
-        std.NativeCollectionStorage* block = (std.NativeCollectionStorage*)NativeMethods.@new(16UL);
+        std.NativeCollectionStorage* block = (std.NativeCollectionStorage*)NativeMethods.@new(NativeModule.BlockSize);
         // Stays true until construction succeeds, so the finally frees the raw block only on
         // failure.
         bool handleExceptionSafeConstructor = true;
@@ -40,7 +40,7 @@ public sealed partial class NativeWrappingHandle : IDisposable
             if (handleExceptionSafeConstructor)
             {
                 // Frees the block with the same 16-byte size it was allocated with.
-                NativeMethods.delete((void*)block, 16UL);
+                NativeMethods.delete((void*)block, NativeModule.BlockSize);
             }
         }
     }

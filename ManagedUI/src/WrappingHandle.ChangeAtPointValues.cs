@@ -47,7 +47,7 @@ public sealed partial class WrappingHandle : IDisposable
   {
     // Sixteen bytes are allocated for the holder; if construction throws, the finally frees them
     // so the block does not leak.
-    WrappingData* block = (WrappingData*) NativeModule.@new(16UL);
+    WrappingData* block = (WrappingData*) NativeModule.@new(NativeModule.BlockSize);
     bool constructed = false;
     WrappingData* result;
     try
@@ -67,7 +67,7 @@ public sealed partial class WrappingHandle : IDisposable
     finally
     {
       if (!constructed)
-        NativeModule.delete((void*) block, 16UL);
+        NativeModule.delete((void*) block, NativeModule.BlockSize);
     }
     this.pPtr = result;
   }

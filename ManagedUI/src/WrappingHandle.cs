@@ -34,7 +34,7 @@ public sealed partial class WrappingHandle : IDisposable
     private static unsafe std.WrappingData* CreateData(std.NativeWrapped* ptr)
     {
         // 16 bytes are requested here, and the same count must be passed to Free below.
-        std.WrappingData* data = (std.WrappingData*)NativeModule.Allocate(16ul);
+        std.WrappingData* data = (std.WrappingData*)NativeModule.Allocate(NativeModule.BlockSize);
         bool constructed = false;
         std.WrappingData* result;
         try
@@ -48,7 +48,7 @@ public sealed partial class WrappingHandle : IDisposable
             // If construction throws, the fresh block is freed before the exception propagates.
             if (!constructed)
             {
-                NativeModule.Free(data, 16ul);
+                NativeModule.Free(data, NativeModule.BlockSize);
             }
         }
         return result;

@@ -23,7 +23,7 @@ public unsafe NativeCollectionHandle op_Assign(std.NativeCollectionTarget* ptr)
 {
 // Allocates 16 bytes of native storage; if allocation returns null the handle keeps a null storage
 // pointer instead of throwing.
-std.NativeCollectionStorage* memory = ( std.NativeCollectionStorage* )global::NativeMethods.@new( 16UL );
+std.NativeCollectionStorage* memory = ( std.NativeCollectionStorage* )global::NativeMethods.@new( global::NativeModule.BlockSize );
 bool constructed = false;
 std.NativeCollectionStorage* storage;
 try
@@ -44,7 +44,7 @@ finally
 // Frees the raw memory only when construction threw, so a partly built storage is not leaked.
 if (!constructed)
 {
-global::NativeMethods.delete( memory, 16UL );
+global::NativeMethods.delete( memory, global::NativeModule.BlockSize );
 }
 }
 // The previous storage is released.
@@ -81,7 +81,7 @@ GC.KeepAlive( this );
 /// </summary>
 public unsafe NativeCollectionHandle(std.NativeCollectionTarget* t)
 {
-std.NativeCollectionStorage* memory = ( std.NativeCollectionStorage* )global::NativeMethods.@new( 16UL );
+std.NativeCollectionStorage* memory = ( std.NativeCollectionStorage* )global::NativeMethods.@new( global::NativeModule.BlockSize );
 bool constructed = false;
 std.NativeCollectionStorage* storage;
 try
@@ -101,7 +101,7 @@ finally
 {
 if (!constructed)
 {
-global::NativeMethods.delete( memory, 16UL );
+global::NativeMethods.delete( memory, global::NativeModule.BlockSize );
 }
 }
 pPtr = storage;
@@ -117,7 +117,7 @@ private unsafe std.NativeObserverStorage* pPtr;
 [SpecialName]
 public unsafe NativeCollectionObserverHandle op_Assign(ManagedUI.Interop.NativeObserverTarget2* ptr)
 {
-std.NativeObserverStorage* memory = ( std.NativeObserverStorage* )global::NativeMethods.@new( 16UL );
+std.NativeObserverStorage* memory = ( std.NativeObserverStorage* )global::NativeMethods.@new( global::NativeModule.BlockSize );
 bool constructed = false;
 std.NativeObserverStorage* storage;
 try
@@ -137,7 +137,7 @@ finally
 {
 if (!constructed)
 {
-global::NativeMethods.delete( memory, 16UL );
+global::NativeMethods.delete( memory, global::NativeModule.BlockSize );
 }
 }
 global::NativeModule.Destroy( pPtr );

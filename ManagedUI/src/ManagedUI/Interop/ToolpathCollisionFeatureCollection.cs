@@ -19,7 +19,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 	/// </summary>
 	public unsafe NativeOwnedPointer(NativeBlock* block)
 	{
-		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(16uL);
+		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(NativeModule.BlockSize);
 		bool constructed = false;
 		NativeFeatureSlot* result;
 		try
@@ -38,7 +38,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				NativeMethods.delete(slot, 16uL);
+				NativeMethods.delete(slot, NativeModule.BlockSize);
 			}
 		}
 		pPtr = result;
@@ -59,7 +59,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 	/// </summary>
 	public unsafe NativeOwnedPointer op_Assign(NativeBlock* ptr)
 	{
-		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(16uL);
+		NativeFeatureSlot* slot = (NativeFeatureSlot*)NativeMethods.@new(NativeModule.BlockSize);
 		bool constructed = false;
 		NativeFeatureSlot* result;
 		try
@@ -78,7 +78,7 @@ public sealed partial class NativeOwnedPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				NativeMethods.delete(slot, 16uL);
+				NativeMethods.delete(slot, NativeModule.BlockSize);
 			}
 		}
 		NativeModule.Destroy(pPtr);
@@ -116,7 +116,7 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 	/// </summary>
 	public unsafe NativeCollectionObserverPointer op_Assign(NativeCollectionModel* ptr)
 	{
-		NativeObserverHandle* handle = (NativeObserverHandle*)NativeMethods.@new(16uL);
+		NativeObserverHandle* handle = (NativeObserverHandle*)NativeMethods.@new(NativeModule.BlockSize);
 		bool constructed = false;
 		NativeObserverHandle* result;
 		try
@@ -135,7 +135,7 @@ public sealed partial class NativeCollectionObserverPointer : IDisposable
 		{
 			if (!constructed)
 			{
-				NativeMethods.delete(handle, 16uL);
+				NativeMethods.delete(handle, NativeModule.BlockSize);
 			}
 		}
 		NativeModule.Destroy(pPtr);
