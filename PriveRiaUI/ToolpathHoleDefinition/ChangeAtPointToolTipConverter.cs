@@ -72,10 +72,9 @@ namespace PriveRia.UI.ToolpathHoleDefinition {
       var dictionary = CastDict(dictionaryValues).ToDictionary(entry => (Enum)entry.Key, entry => entry.Value);
       if(dictionary == null || dictionary.Count == 0) { return DependencyProperty.UnsetValue; }
       if (values.Length > 2 && values[2] is int) {
-        var temp = (int)values[2];
         // The precision is kept in a field and carries over to later calls that pass no third
         // value.
-        decimalPrecision = temp;
+        decimalPrecision = (int)values[2];
       }
       var converter = new EnumToResxStringConverter();
       var returnValue = ToolTip;
