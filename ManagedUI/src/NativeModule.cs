@@ -140,7 +140,7 @@ public static unsafe class NativeModule
 }
 
 /// <summary>
-/// The native primitives under the names the generated handle, collection and model code calls them by.
+/// The native primitives under the names the handles, collections and view models call them by.
 /// </summary>
 public static unsafe class NativeMethods
 {
